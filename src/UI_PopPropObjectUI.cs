@@ -1,0 +1,58 @@
+using UnityEngine;
+
+/// <summary>
+/// A power-up slot showing the owned count, or the add button when none are owned.
+/// </summary>
+public class UI_PopPropObjectUI : MonoBehaviour {
+	public UITexture propIcon;
+	public UILabel propCount;
+	public UIEventListener addButton;
+	public PuzzlePopProps.PropsData propsData;
+	public int count = -1;
+
+	public PuzzlePopProps.PropsData getPropData{
+		get{
+			return propsData;
+		}
+	}
+
+	public void SetData(PuzzlePopProps.PropsData setData){
+		// The count is read from the previous data before the new data is assigned.
+		count = propsData.playerOwnCount;
+		propsData = setData;
+		propIcon.mainTexture = propsData.propsIcon;
+		// Each call adds another click handler, so SetData is meant to run once per slot.
+		addButton.onClick += new UIEventListener.VoidDelegate (AddButton_OnClick);
+		ShowUI ();
+	}
+
+	// Use this for initialization
+	void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		// Refreshes the visibility only when the owned count changes.
+		if (count != propsData.playerOwnCount) {
+			count = propsData.playerOwnCount;
+			ShowUI();
+		}
+		propCount.text = count.ToString ();
+	}
+
+	void AddButton_OnClick(GameObject go){
+		
+	}
+
+	public void ShowUI(){
+		// Zero or less shows the add button instead of the count.
+		if (count > 0) {
+			propCount.gameObject.SetActive (true);
+			addButton.gameObject.SetActive(false);
+		} else {
+			propCount.gameObject.SetActive(false);
+			addButton.gameObject.SetActive(true);
+		}
+	}
+}
