@@ -11,7 +11,8 @@ public class StoreGoods{
 		Diamond,
 		Gold,
 		Money,
-		Props
+		Props,
+		Energy
 		
 	}
 	public Texture2D goodsIcon;

@@ -283,6 +283,9 @@ public class UI_ItemUI : MonoBehaviour {
 	public void ClearMove(){
 		movePos.Clear();
 	}
+	public void SetItem(Item setItem){
+		SetItem(setItem,null);
+	}
 	/// <summary>
 	/// A tile object may be reused for another Item, so every visual and state field is reset here.
 	/// </summary>
@@ -373,6 +376,9 @@ public class UI_ItemUI : MonoBehaviour {
 		uiTexture.height = hight;
 	}
 
+	public void SetPos(float x,float y){
+		SetPos(x,y,false);
+	}
 	public void SetPos(float x,float y,bool instantly){
 		if (instantly) {
 			SetPosition(new Vector3(x,y,0f));

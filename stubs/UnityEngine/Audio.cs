@@ -22,6 +22,11 @@ namespace UnityEngine
             playing = true;
         }
 
+        /// <summary>Plays a clip over this source's own; with no sound device, nothing is kept.</summary>
+        public void PlayOneShot(AudioClip oneShotClip)
+        {
+        }
+
         public void Stop()
         {
             playing = false;

@@ -29,6 +29,13 @@ namespace UnityEngine
             keysPressed.Clear();
         }
 
+        internal static void Reset()
+        {
+            pressed = wasPressed = down = up = false;
+            keysPressed.Clear();
+            keysDown.Clear();
+        }
+
         internal static void EndFrame()
         {
             keysDown.Clear();

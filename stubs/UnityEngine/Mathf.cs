@@ -7,6 +7,7 @@ namespace UnityEngine
     {
         public static float Abs(float value) { return Math.Abs(value); }
         public static int Abs(int value) { return Math.Abs(value); }
+        public static int Min(int a, int b) { return Math.Min(a, b); }
         public static int Max(int a, int b) { return Math.Max(a, b); }
         public static float Max(float a, float b) { return Math.Max(a, b); }
         public static int FloorToInt(float value) { return (int)Math.Floor(value); }

@@ -72,6 +72,12 @@ namespace UnityEngine
             Values[key] = value;
         }
 
+        /// <summary>Drops what is held in memory; the next use reads the file again.</summary>
+        internal static void Reload()
+        {
+            values = null;
+        }
+
         public static void Save()
         {
             List<string> lines = new List<string>();

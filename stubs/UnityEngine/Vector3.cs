@@ -25,6 +25,7 @@ namespace UnityEngine
         public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
         public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
         public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
+        public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
 
         public float magnitude
         {
