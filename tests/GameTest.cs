@@ -30,7 +30,6 @@ public abstract class GameTest : IDisposable
 
     public void Dispose()
     {
-        Player.Reset();
         File.Delete(prefsFile);
     }
 }
