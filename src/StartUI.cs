@@ -23,6 +23,9 @@ public class StartUI: MonoBehaviour
 		if(isInited == false)
 		{
 			isInited = true;
+			ADManger.inter.Init();
+			UMengManger.inter.Init();
+			ZyManager.InitZYCrossPromotion();
 			ADManger.inter.DelayShowInterstitial(0.2f);
 		}
 	

@@ -50,6 +50,7 @@ public class UI_PopPropUI : MonoBehaviour {
         noButton.onClick += noButton_OnClick;
         GameManger.inter.onMouseClickLattice += OnLatticeClick;
         selectIcon.SetActive(false);
+        puzzlePopProps.Load();
 
 
         // Index 0 reuses the template object from the scene; every later prop gets a clone under

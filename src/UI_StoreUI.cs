@@ -67,6 +67,7 @@ public class UI_StoreUI : MonoBehaviour {
     {
         // Set in Awake so the static ShowPage and Show calls work from other objects' Start.
         _inter = this;
+        puzzlePopProps.Load();
         // The scene template becomes the first pooled row, so it is reused before any clone is
         // made.
         hidePuzzlePopPropsList.Add(goodsObjectUI);
