@@ -100,7 +100,7 @@ public static class StartTool
     }
 
     /// <summary>The first object named name under parent, at any depth.</summary>
-    public static GameObject Find(GameObject parent, string name)
+    static GameObject Find(GameObject parent, string name)
     {
         foreach (Transform child in parent.transform)
         {
