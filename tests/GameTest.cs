@@ -31,13 +31,38 @@ public abstract class GameTest : IDisposable
         Assert.Fail("no button " + name + " on the screen");
     }
 
+    /// <summary>Starts a level of the start's data as the goal popup's Play does, and runs until the board waits for a move.</summary>
+    protected static GameManger PlayLevel(int group, int level)
+    {
+        GameManger.SetGameLevel(GameAssets.levelManger.GetGroup(group).GetLevel(level));
+        Player.Launch("Game");
+        RunSeconds(6);
+        return GameManger.inter;
+    }
+
     /// <summary>Presses on the first board cell, drags to the second and releases, as the example's swap does.</summary>
     protected static void Swap(int x1, int y1, int x2, int y2)
     {
-        Touch(x1, y1, true);
-        Touch(x2, y2, true);
-        Touch(x2, y2, true);
-        Touch(x2, y2, false);
+        Line(x1, y1, x2, y2);
+    }
+
+    /// <summary>Presses on the cell (x, y) and releases, as the example's touch does.</summary>
+    protected static void TouchCell(int x, int y)
+    {
+        Line(x, y);
+    }
+
+    /// <summary>Drags through the cells given as x, y pairs and releases on the last, as the example's line does.</summary>
+    protected static void Line(params int[] cells)
+    {
+        for (int i = 0; i < cells.Length; i += 2)
+        {
+            for (int frame = 0; frame < (i == 0 ? 1 : 3); frame++)
+            {
+                Touch(cells[i], cells[i + 1], true);
+            }
+        }
+        Touch(cells[cells.Length - 2], cells[cells.Length - 1], false);
     }
 
     static void Touch(int x, int y, bool pressed)
