@@ -107,6 +107,11 @@ public class UI_PopPropUI : MonoBehaviour {
     void yesButton_OnClick(GameObject go)
     {
         GameManger.inter.UsePuzzleProps(currentPropsData,curSelectLattice);
+        if (curSelectUI != null && currentPropsData == curSelectUI.getPropData)
+        {
+            currentPropsData.playerOwnCount--;
+            puzzlePopProps.Save();
+        }
         // Passing true rerolls the gift and counts one more ad shown.
         FindObjectOfType<GiftBox>().GoWork(true);
         HideSelectUI();
@@ -126,6 +131,13 @@ public class UI_PopPropUI : MonoBehaviour {
         selectUI.gameObject.SetActive(false);
         type = UI_PopPropUIType.HideSelect;
         selectIcon.SetActive(false);
+        if (curSelectUI != null)
+        {
+            propsObjectUI.from = hidePosition;
+            propsObjectUI.to = showPosition;
+            propsObjectUI.ResetToPlay();
+            curSelectUI = null;
+        }
     }
 
     void OnPropUI_OnClick(GameObject go)
@@ -139,6 +151,10 @@ public class UI_PopPropUI : MonoBehaviour {
             {
                 GameManger.inter.SetGameStatus(GameStatus.ChooseUseProps);
                 curSelectUI = propObjectUI;
+                currentPropsData = propObjectUI.getPropData;
+                selectUI.gameObject.SetActive(true);
+                selectIcon.SetActive(true);
+                OnLatticeClick(GameManger.inter.GetRandomDefulLattice());
 
                 // Slides the prop bar down out of view while a lattice is being chosen.
                 propsObjectUI.from = showPosition;
