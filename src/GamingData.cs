@@ -677,9 +677,9 @@ public class GamingData
             for (int i = 0; i < levelTargets.Length; i++)
             {
                 GameLevel.LevelTarget levelTarget = levelTargets[i];
-                // Only DieCount targets advance here, by popCount. PopItemCount below grows by 1
+                // Only PopCount targets advance here, by popCount. PopItemCount below grows by 1
                 // per call whatever popCount is.
-                if ((levelTarget.targetType == GameLevel.LevelTargetType.DieCount) && levelTarget.targetItem == popItem)
+                if ((levelTarget.targetType == GameLevel.LevelTargetType.PopCount) && levelTarget.targetItem == popItem)
                 {
                     levelTarget.targetCount += popCount;
                 }

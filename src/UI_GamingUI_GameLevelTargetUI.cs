@@ -37,10 +37,11 @@ public class UI_GamingUI_GameLevelTargetUI : MonoBehaviour {
 			itemTotalObj.SetActive(false);
 			for(int i=0;i<GameManger.getGameLevel.levelTargetCount;i++){
 				GameLevel.LevelTarget levelTarget = GameManger.getGameLevel.GetLevelTarget(i);
-				UI_GameUI_TargetItemUI targetUI = null;
-					// Every goal clones the template, so the template itself stays in the grid
-					// alongside the clones.
+				UI_GameUI_TargetItemUI targetUI = targetItemUI;
+				// The first goal fills the template in place; only later goals are cloned.
+				if(i>0){
 					targetUI = NGUITools.AddChild(itemGrid.gameObject, targetItemUI.gameObject).GetComponent<UI_GameUI_TargetItemUI>();
+				}
 				targetUI.SetTargetIcon(levelTarget.targetItem.GetUIShowTexture());
 				targetUI.SetLabel(levelTarget.targetCount.ToString ());
 			}
