@@ -1274,7 +1274,7 @@ public class GameManger : MonoBehaviour
                     // The same-colour target comes from whichever swapped cell still holds a plain
                     // piece. This decides which colour turns into line props.
                     Lattice sameDefulLattice = curSelectDefulItemUI == null ? curTouchLattice : curselectLattice;
-                    UI_ItemUI sameDefulItemUI = curSelectDefulItemUI == null ? curTouchItemUI : curSelectItemUI;
+                    UI_ItemUI sameDefulItemUI = curSelectDefulItemUI == null ? curTouchDefulItemUI : curSelectDefulItemUI;
                     List<Lattice> thisSameLattice = new List<Lattice>();
                     List<Vector3> thisVectors = new List<Vector3>();
                     for (int y = 0; y < latticeMatrix.yCount; y++)
@@ -1340,7 +1340,7 @@ public class GameManger : MonoBehaviour
                 if ((curSelectItemUI.popPropsType == PopPropsType.Bomb && curTouchItemUI.popPropsType == PopPropsType.SamePop) || (curSelectItemUI.popPropsType == PopPropsType.SamePop && curTouchItemUI.popPropsType == PopPropsType.Bomb))
                 {
                     List<Lattice> toPopLatticeList = new List<Lattice>();
-                    UI_ItemUI sameDefulItemUI = curSelectDefulItemUI == null ? curTouchItemUI : curSelectItemUI;
+                    UI_ItemUI sameDefulItemUI = curSelectDefulItemUI == null ? curTouchDefulItemUI : curSelectDefulItemUI;
                     for(int y = 0; y < latticeMatrix.yCount; y ++)
                     {
                         for (int x = 0; x < latticeMatrix.xCount; x++)

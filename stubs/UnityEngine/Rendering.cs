@@ -31,7 +31,7 @@ namespace UnityEngine
 
     public class LineRenderer : Renderer
     {
-        public List<Vector3> positions = new List<Vector3>();
+        public List<Vector3> positions = new List<Vector3> { Vector3.zero, Vector3.zero };
 
         public void SetVertexCount(int count)
         {
