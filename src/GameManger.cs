@@ -1669,8 +1669,8 @@ public class GameManger : MonoBehaviour
             {
                 LinePopSetting.LineSettingInfo get_Setting = linePopSetting.GetSettingInfo(i);
                 // This picks the highest-index award setting whose index does not exceed the line
-                // length. A 5-piece line uses the largest awarding entry at index 5 or below.
-                if (lineLattices.Count >= i && get_Setting.haveAward)
+                // length minus one. A 5-piece line uses the largest awarding entry at index 4 or below.
+                if (lineLattices.Count - 1 >= i && get_Setting.haveAward)
                 {
                     thisSetting = get_Setting;
                     break;

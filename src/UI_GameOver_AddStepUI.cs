@@ -107,9 +107,8 @@ public class UI_GameOver_AddStepUI : MonoBehaviour {
 
     void Add3Moves()
     {
-        // Grants 5 steps despite the method name, then resumes play by moving the game into the
-        // DropItem state.
-        GameManger.inter.onGameStepChange.Invoke(5);
+        // Grants 3 steps, then resumes play by moving the game into the DropItem state.
+        GameManger.inter.onGameStepChange.Invoke(3);
         GameManger.inter.gameStatus = GameStatus.DropItem;
         Hide();
         AudionManger.inter.Play("PUZZLE_Success_Guitar_1_Fast_Three_Note_Climb_Dry_stereo");
@@ -140,12 +139,6 @@ public class UI_GameOver_AddStepUI : MonoBehaviour {
         {
             inter.watchVideoButton.gameObject.SetActive(true);
         }
-
-    // Show always ends by hiding this panel and opening game over. In some paths
-    // closeButton_OnClick has already called UI_GameOverUI.Show, whose isShow guard makes the
-    // second call return without charging energy again.
-    Hide();
-    UI_GameOverUI.Show();
     }
 
     public static void Hide()
