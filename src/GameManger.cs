@@ -2552,19 +2552,20 @@ public class GameManger : MonoBehaviour
             {
                 break;
             }
-            for (int i = 0; i < newSpecialEvents.Count; i ++)
+            for (int i = 0; i < newSpecialEvents.Count && canReplacedLattices.Count > 0; i ++)
             {
                 Item.SpecialEventSetting thisSEvent = newSpecialEvents[i];
-                // Each event slot keeps its own cell list, so the list at index i pairs with
-                // replacedSpecialEventDic[i].
-                if (repllacedItemLattices.Count < (i + 1))
+                int slot = replacedSpecialEventDic.IndexOf(thisSEvent);
+                // Each event slot keeps its own cell list, so the list at index slot pairs with
+                // replacedSpecialEventDic[slot].
+                while (repllacedItemLattices.Count < (slot + 1))
                 {
                     repllacedItemLattices.Add(new List<Lattice>());
                 }
                 // Replace events take turns drawing random cells until each event's count is used
                 // up or no cells are left.
                 Lattice reLattice = canReplacedLattices[UnityEngine.Random.Range(0, canReplacedLattices.Count)];
-                repllacedItemLattices[i].Add(reLattice);
+                repllacedItemLattices[slot].Add(reLattice);
                 canReplacedLattices.Remove(reLattice);
                 thisSEvent.count -= 1;
                 if (thisSEvent.count <= 0)

@@ -106,6 +106,11 @@ public class UI_ItemUI : MonoBehaviour {
 					return true;
 				}
 				break;
+			case Item.StopPopType.LifeEqual:
+				if (life == _item.stopPopData.stopLife) {
+					return true;
+				}
+				break;
 
 			case Item.StopPopType.LevelMoreThan:
 				if (itemLevel > _item.stopPopData.stopLevel) {

@@ -34,9 +34,10 @@ public class UI_ItemUI_ReplacedItemUI : MonoBehaviour {
 	void Update () {
 		if (showTweenPosition.Count > 0) {
 			for (int i = 0; i < showTweenPosition.Count; i++) {
-				// A note that has deactivated itself is done and goes back to the pool.
-				if(!showTweenPosition[i].gameObject.activeSelf){
+				// A note whose flight has ended is turned off and goes back to the pool.
+				if(!showTweenPosition[i].enabled){
 					TweenPosition tweenPosition = showTweenPosition[i];
+					tweenPosition.gameObject.SetActive(false);
 					if(!hideTweenPosition.Contains(tweenPosition)){
 						hideTweenPosition.Add(tweenPosition);
 					}
