@@ -60,8 +60,7 @@ public class UI_PauseUI : MonoBehaviour {
 			itemTotalObj.SetActive(false);
 			for(int i=0;i<GameManger.getGameLevel.levelTargetCount;i++){
 				GameLevel.LevelTarget levelTarget = GameManger.getGameLevel.GetLevelTarget(i);
-				// The first goal fills the template in place and later goals clone it, unlike the
-				// intro panel.
+				// The first goal fills the template in place and later goals clone it.
 				UI_GameUI_TargetItemUI targetUI = targetItemUI;
 				if(i>0){
 					targetUI = NGUITools.AddChild(itemGrid.gameObject, targetItemUI.gameObject).GetComponent<UI_GameUI_TargetItemUI>();

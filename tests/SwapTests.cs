@@ -94,13 +94,25 @@ public class SwapTests : GameTest
         Assert.False(goal.activeSelf);
         Assert.Equal(GameStatus.Gaming, game.gameStatus);
         scores.Clear();
+        int tiles = game.itemRoot.GetComponentsInChildren<UI_ItemUI>(true).Length;
+        int bluesDied = GameManger.gamingData.GetItemDieCount(blue);
         Swap(1, 2, 1, 3);
         RunSeconds(4);
 
         // Three blues (60 x combo 1), then the refill's own matches (combo 2, 3).
         Assert.Equal(new[] { 60, 120, 180 }, scores);
+        Assert.True(GameManger.gamingData.GetItemDieCount(blue) >= bluesDied + 3);
         Assert.Equal(24, GameManger.gamingData.getGameStep);
         Assert.Equal(GameStatus.Gaming, game.gameStatus);
+        // The board is full again with the popped tiles, reused from the pool.
+        for (int x = 0; x < 7; x++)
+        {
+            for (int y = 0; y < 7; y++)
+            {
+                Assert.True(game.getLatticeMatrix.GetLattice(x, y).GetLastDefulLayer().layerObject.activeSelf);
+            }
+        }
+        Assert.Equal(tiles, game.itemRoot.GetComponentsInChildren<UI_ItemUI>(true).Length);
     }
 
     [Fact]
