@@ -191,17 +191,16 @@ public class UI_GameLevelSelectUI : MonoBehaviour {
 
         Vector3[] linePosAry = lineRenderPositions.ToArray();
         // The path is resampled every 0.06 units, for example a path 12 units long gives 200
-        // vertices. pathPercent for vertex i is set after SetPosition, so vertices 0 and 1 both
-        // sit at the start and the last sampled percent is (n-2)/(n-1).
+        // vertices, from the path's start (percent 0) to its end (percent 1).
         float linePathLength = iTween.PathLength(linePosAry);
         int linePosLength = (int)(linePathLength / 0.06f);
         float pathPercent = 0;
         lineRenderer.SetVertexCount(linePosLength);
         for (int i = 0; i < linePosLength; i++)
         {
+            pathPercent = (linePosLength > 1) ? (i * 1f / (linePosLength - 1)) : 0;
             Vector3 curPos = lineRenderer.transform.InverseTransformPoint(iTween.PointOnPath(linePosAry, pathPercent));
             lineRenderer.SetPosition(i, curPos);
-            pathPercent = (linePosLength > 1) ? (i * 1f / (linePosLength - 1)) : 0;
         }
         // Texture tiling is twice the path length so the dash pattern keeps the same size however
         // long the combined path grows.
