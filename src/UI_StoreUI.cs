@@ -226,7 +226,7 @@ public class UI_StoreUI : MonoBehaviour {
                 PlayerDataManger.inter.diamond += 3;
                 PlayerDataManger.inter.Save();
                 // Redraws the page so the video offer hides once the daily limit is reached.
-                ShowDiamaondPage();
+                ShowPage(StorePage.DiamaondPage);
                 StoreGoods goods = new StoreGoods();
                 goods.getCount = 3;
                 goods.goodsIcon = diamondTexture;
