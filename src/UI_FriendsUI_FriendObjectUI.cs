@@ -44,6 +44,7 @@ public class UI_FriendsUI_FriendObjectUI : MonoBehaviour
 	public void SetUser( FB_UserInfo info , bool isInvitabFrind)
 	{
 		_userInfo = info;
+		_isInvitabFriend = isInvitabFrind;
 		if( isInvitabFrind )
 		{
 			// haveEnergy is never set here, so with its default of false this branch always shows
