@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The small components, each on an object built here (no scene holds them), run as Unity runs them.</summary>
+/// <summary>The small components, each on an object built here, run as Unity runs them.</summary>
 public class ComponentTests : GameTest
 {
     static InvDatabase Database(params InvBaseItem.Slot[] slots)
