@@ -905,7 +905,8 @@ public class GameManger : MonoBehaviour
             {
                 thisItemUI.SetCountIncremental(incrementalCount);
                 thisItemUI.SetGamingType(ItemGaingType.Show, UnityEngine.Random.Range(0.0f, 0.3f));
-                ITNItems.Add(thisItemUI);
+                if (!ITNItems.Contains(thisItemUI))
+                    ITNItems.Add(thisItemUI);
             }
         }
         yield return new WaitForSeconds(0.4f);

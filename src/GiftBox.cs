@@ -43,7 +43,10 @@ public class GiftBox : MonoBehaviour
     {
         // Once maxAdsTotals gifts have been offered, the box is never shown again.
         if (adsTotals >= maxAdsTotals)
+        {
+            GiftBoxRoot.gameObject.SetActive(false);
             return;
+        }
 
         if (GameObject.FindObjectOfType<UI_GameTipsInfo>() && GameObject.FindObjectOfType<UI_GameTipsInfo>().hasTips())//是否有提示，有则不让广告显示
             return;

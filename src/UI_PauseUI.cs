@@ -146,6 +146,7 @@ public class UI_PauseUI : MonoBehaviour {
 	}
 
 	void facebookButton_OnClick(GameObject go){
+		FacebookManger.inter.Connect();
 	}
 	
 	/// <summary>

@@ -42,7 +42,8 @@ public class UI_PopPropObjectUI : MonoBehaviour {
 	}
 
 	void AddButton_OnClick(GameObject go){
-		
+		UI_StoreUI.ShowPage(UI_StoreUI.StorePage.PropsPage);
+		UI_StoreUI.Show();
 	}
 
 	public void ShowUI(){

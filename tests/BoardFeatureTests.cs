@@ -102,6 +102,22 @@ public class BoardFeatureTests : GameTest, IDisposable
     }
 
     [Fact]
+    public void APiecePickedByTwoBonusesCountsDownOneAStep()
+    {
+        Play(1, 0);
+        // Seed 7: the blues reach 22, two bonus rounds, and some pieces are picked by both.
+        Swap(2, 0, 2, 1);
+        Settle();
+        List<UI_ItemUI> counted = new List<UI_ItemUI>(GameManger.inter.itemRoot.GetComponentsInChildren<UI_ItemUI>()).FindAll(tile => tile.itemCount > 1);
+        Dictionary<UI_ItemUI, int> before = new Dictionary<UI_ItemUI, int>();
+        counted.ForEach(tile => before[tile] = tile.itemCount);
+        Assert.Contains(counted, tile => tile.itemCount == 5);
+        Swap(5, 6, 6, 6);
+        Settle();
+        Assert.All(counted.FindAll(tile => tile.gameObject.activeInHierarchy), tile => Assert.Equal(before[tile] - 1, tile.itemCount));
+    }
+
+    [Fact]
     public void AnAcornFallsToTheBottomRowAndIsCollectedWhileTheBombGoesOffTwice()
     {
         GameManger game = Play(1, 1);

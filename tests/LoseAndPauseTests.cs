@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -127,5 +129,26 @@ public class LoseAndPauseTests : GameTest
         RunSeconds(4);
         Assert.Equal("Level", Application.loadedLevelName);
         Assert.Equal(4, PlayerDataManger.inter.energy);
+    }
+
+    [Fact]
+    public void PausesFacebookButtonLogsIn()
+    {
+        string users = prefsFile + ".facebook";
+        File.WriteAllText(users, "user 100 Ann Lee\n");
+        Environment.SetEnvironmentVariable("FACEBOOK_STANDIN_FILE", users);
+        try
+        {
+            PlayLevel(0, 3);
+            Tap("okButton");
+            Tap("pauseButton");
+            Tap("facebookButton");
+            Assert.True(SPFacebook.Instance.IsLoggedIn);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("FACEBOOK_STANDIN_FILE", null);
+            File.Delete(users);
+        }
     }
 }

@@ -93,4 +93,43 @@ public class PropsInPlayTests : GameTest
         Assert.True(Player.Tap(Slot("ClearLattice").gameObject));
         Assert.Equal(GameStatus.Gaming, game.gameStatus);
     }
+
+    [Fact]
+    public void TheGiftBoxIsGoneOnceAPropIsUsed()
+    {
+        ADManger.inter.Init();
+        OwnEveryProp(2);
+        PlayLevel(0, 0);
+        GameObject box = Object.FindObjectOfType<GiftBox>().GiftBoxRoot.gameObject;
+        Assert.True(box.activeSelf);
+
+        Assert.True(Player.Tap(Slot("ClearLattice").gameObject));
+        TouchCell(3, 3);
+        Tap("yesButton");
+        RunSeconds(3);
+        Assert.False(box.activeSelf);
+    }
+
+    [Fact]
+    public void TheAddButtonOpensTheStoresPropsAndABoughtPropShowsItsCountOnTheBar()
+    {
+        PlayerPrefs.SetInt("PlayerDiamond", 30);
+        PlayLevel(0, 0);
+        Tap("addButton");
+        RunSeconds(1);
+        Assert.True(UI_StoreUI.inter.background.activeSelf);
+
+        // The props page's first row: three of a prop for 10 diamonds.
+        Tap("payButton");
+        RunSeconds(1);
+        int owned = 0;
+        for (int i = 0; i < GameAssets.puzzlePopProps.propCount; i++)
+        {
+            PuzzlePopProps.PropsData prop = GameAssets.puzzlePopProps.GetProp(i);
+            owned += prop.playerOwnCount;
+            if (prop.playerOwnCount > 0) Assert.Equal("3", Slot(prop.propsID).propCount.text);
+        }
+        Assert.Equal(3, owned);
+        Assert.Equal(20, PlayerDataManger.inter.diamond);
+    }
 }

@@ -66,6 +66,8 @@ public static class GameScene
         StartTool.Child<UIEventListener>(select, "noButton");
         StartTool.Child(StartTool.Child(props.gameObject, "selectIcon"), "selectIconEffect");
         StartTool.Wire(props);
+        // The bar's add buttons and the extra-moves offer open the store, built as the scene "Level" has it.
+        LevelScene.Store(null);
 
         // The gift box: its button shows the box, or the prop it gives (one texture per prop).
         GiftBox gift = At(StartTool.Child<GiftBox>(null, "GiftBox"), 440, 700);

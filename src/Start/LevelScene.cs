@@ -82,7 +82,8 @@ public static class LevelScene
         IntoBackground(StartTool.Wire(target).background);
     }
 
-    static void Store(GameObject root)
+    /// <summary>The store and its purchase popup, which the scene "Game" holds too.</summary>
+    public static void Store(GameObject root)
     {
         UI_StoreUI store = StartTool.Child<UI_StoreUI>(root, "StoreUI");
         store.tweenPosition = StartTool.Add<TweenPosition>(store.gameObject);
