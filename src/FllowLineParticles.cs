@@ -54,6 +54,7 @@ public class FllowLineParticles : MonoBehaviour
                     {
                         moveNote.note.gameObject.SetActive(false);
                         showFllowParticle.moveNotes.Remove(moveNote);
+                        j--;
                         Destroy(moveNote.note.gameObject);
                     }
                     else
@@ -74,6 +75,7 @@ public class FllowLineParticles : MonoBehaviour
                     {
                         showFllowParticle.isOver = true;
                         showFllowParticlesList.RemoveAt(i);
+                        i--;
                     }
                 }
             }

@@ -53,6 +53,7 @@ public class FllowParticles : MonoBehaviour
                         // shows no trail from its previous flight.
                         HideParticle(moveNote.note);
                         showFllowParticle.moveNotes.Remove(moveNote);
+                        j--;
                     }
                     else
                     {
@@ -70,6 +71,7 @@ public class FllowParticles : MonoBehaviour
                     {
                         showFllowParticle.isOver = true;
                         showFllowParticlesList.RemoveAt(i);
+                        i--;
                     }
                 }
             }

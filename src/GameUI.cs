@@ -194,8 +194,8 @@ public class GameUI: MonoBehaviour
 		scoreLabel.text ="Score:"+GameManger.gamingData.getGameScore.ToString();
 		scoreBar.value = GameManger.gamingData.getGameScore*1f/GameManger.gamingData.getMaxScore;
 
-		// Only the star for the current count is lit; lower stars stay lit from earlier frames, so
-		// this relies on the count never falling.
+		// The star for the current count and every lower one are lit, so a move that passes two
+		// thresholds at once lights both.
 		switch(GameManger.gamingData.getCurLevelStar)
 		{
 		case 1:
@@ -203,10 +203,10 @@ public class GameUI: MonoBehaviour
 			break;
 		case 2:
 			scoreStar[1].spriteName = "btn_level_star";
-			break;
+			goto case 1;
 		case 3:
 			scoreStar[2].spriteName = "btn_level_star";
-			break;
+			goto case 2;
 		}
 
 		// Runs only when the combo count changes; curHit starts at -1 so the first frame always
@@ -244,9 +244,9 @@ public class GameUI: MonoBehaviour
 		if(Input.GetKeyDown(KeyCode.Escape))
 		{
 
-			// Escape opens the pause panel only when it is not already open, so a held or repeated
-			// key does not show it twice.
-			if(UI_PauseUI.inter.gameObject.activeSelf == false)
+			// Escape opens the pause panel only during play, as the pause button does, and only when
+			// it is not already open, so a held or repeated key does not show it twice.
+			if(UI_PauseUI.inter.gameObject.activeSelf == false && GameManger.inter.gameStatus == GameStatus.Gaming)
 			{
 				UI_PauseUI.Show( );
 			}

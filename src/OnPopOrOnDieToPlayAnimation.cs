@@ -34,7 +34,7 @@ public class OnPopOrOnDieToPlayAnimation : MonoBehaviour {
 
         //隐藏与等级不同的动画
         for (int i = 0; i < animations.Length; i++){
-            if(i <= itemUI.itemLevel){
+            if(i == itemUI.itemLevel){
                 animations[i].gameObject.SetActive(true);
             }else{
                 animations[i].gameObject.SetActive(false);

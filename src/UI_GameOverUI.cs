@@ -74,8 +74,8 @@ public class UI_GameOverUI : MonoBehaviour {
     void Update()
     {
         energyCountLabel.text = PlayerDataManger.inter.energy.ToString();
-        // Only exactly 5 shows Full here, unlike the level map, which uses 5 or more.
-        if (PlayerDataManger.inter.energy == 5)
+        // 5 or more shows Full, as on the level map.
+        if (PlayerDataManger.inter.energy >= 5)
         {
             energyLabel.text = "Full";
         }

@@ -499,9 +499,10 @@ public class UI_ItemUI : MonoBehaviour {
 	}
 	void MoveNewPosition(){
 		// A segment needs a start point and an end point, so a queue with fewer than two points is
-		// treated as done.
+		// treated as done, and the tile takes moves again.
 		if (movePos.Count < 2) {
 			movePos.Clear();
+			_isMoving = false;
 			return;
 		}
 		if (needMove) {
@@ -615,9 +616,9 @@ public class UI_ItemUI : MonoBehaviour {
 			if (item.isTouch) {
 				itemAnimation.clip = showClip;
 				itemAnimation.Play();
-				SetGamingType(ItemGaingType.Highlight);
 				itemOutlineTexture.gameObject.SetActive(true);
 			}
+			SetGamingType(ItemGaingType.Highlight);
 			break;
 		case ItemGaingType.Highlight:
 			if (!itemAnimation.isPlaying) {

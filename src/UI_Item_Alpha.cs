@@ -27,13 +27,14 @@ public class UI_Item_Alpha : MonoBehaviour
     /// </summary>
     public void SetAlpha(float curAlpha)
     {
+        float lastAlpha = alpha;
         alpha = curAlpha;
         for (int i = 0; i < labels.Length; i++)
         {
             var thisLabel = labels[i];
-            // Widgets at zero alpha are skipped so hidden pieces stay hidden; a widget faded to 0
-            // by this method is then skipped by every later call too.
-            if (thisLabel.color.a != 0)
+            // Widgets at zero alpha are skipped so hidden pieces stay hidden, unless this method
+            // faded them all to 0, so a later call brings them back.
+            if (thisLabel.color.a != 0 || lastAlpha == 0)
             {
                 thisLabel.color = new Color(thisLabel.color.r, thisLabel.color.g, thisLabel.color.b, alpha);
             }
@@ -42,7 +43,7 @@ public class UI_Item_Alpha : MonoBehaviour
         for (int i = 0; i < textures.Length; i++)
         {
             var thisTexture = textures[i];
-            if (thisTexture.color.a != 0)
+            if (thisTexture.color.a != 0 || lastAlpha == 0)
             {
                 thisTexture.color = new Color(thisTexture.color.r, thisTexture.color.g, thisTexture.color.b, alpha);
             }
@@ -51,7 +52,7 @@ public class UI_Item_Alpha : MonoBehaviour
         for (int i = 0; i < sprites.Length; i++)
         {
             var thisSprite = sprites[i];
-            if (thisSprite.color.a != 0)
+            if (thisSprite.color.a != 0 || lastAlpha == 0)
             {
                 thisSprite.color = new Color(thisSprite.color.r, thisSprite.color.g, thisSprite.color.b, alpha);
             }

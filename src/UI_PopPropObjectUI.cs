@@ -17,8 +17,8 @@ public class UI_PopPropObjectUI : MonoBehaviour {
 	}
 
 	public void SetData(PuzzlePopProps.PropsData setData){
-		// The count is read from the previous data before the new data is assigned.
-		count = propsData.playerOwnCount;
+		// The count is read from the new data, so ShowUI shows its count or the add button.
+		count = setData.playerOwnCount;
 		propsData = setData;
 		propIcon.mainTexture = propsData.propsIcon;
 		// Each call adds another click handler, so SetData is meant to run once per slot.

@@ -107,6 +107,39 @@ public class ComponentTests : GameTest
         Assert.False(side.rightHorn.gameObject.activeSelf);
     }
 
+    static UI_ItemUI Tile(Item item)
+    {
+        UI_ItemUI tile = NGUITools.AddChild(new GameObject("board"), GameAssets.tile.gameObject).GetComponent<UI_ItemUI>();
+        tile.SetItem(item);
+        return tile;
+    }
+
+    [Fact]
+    public void APopOrDieAnimationShowsOnlyTheOneOfItsTilesLevel()
+    {
+        UI_ItemUI tile = Tile(GameAssets.stone);
+        tile.itemLevel = 1;
+        OnPopOrOnDieToPlayAnimation animations = NGUITools.AddChild<OnPopOrOnDieToPlayAnimation>(tile.gameObject);
+        animations.animations = new[] { new GameObject("level0").AddComponent<Animation>(), new GameObject("level1").AddComponent<Animation>(), new GameObject("level2").AddComponent<Animation>() };
+        Player.RunFrame();
+        Assert.Equal(new[] { false, true, false }, System.Array.ConvertAll(animations.animations, animation => animation.gameObject.activeSelf));
+    }
+
+    [Fact]
+    public void ATileFadedOutComesBackAndAStoneHighlightsOnce()
+    {
+        UI_ItemUI tile = Tile(GameAssets.stone);
+        Player.RunFrame();
+        tile.getItemAlpha.SetAlpha(0f);
+        tile.getItemAlpha.SetAlpha(1f);
+        Assert.Equal(1f, tile.uiTexture.color.a);
+
+        // A stone takes no touch, so it shows no select clip, but its highlight still passes.
+        tile.SetGamingType(ItemGaingType.OnHighlight);
+        RunSeconds(0.5f);
+        Assert.NotEqual(ItemGaingType.OnHighlight, tile.itemGamingType);
+    }
+
     [Fact]
     public void RandomSetUITextureCanPickEachOfItsTextures()
     {

@@ -120,6 +120,12 @@ public class SwapTests : GameTest
     {
         GameManger game = PlayLevel(0, 0);
         UI_ItemUI blue50 = Plain(5, 0), red60 = Plain(6, 0);
+        // A move to the spot the piece is on ends at once and leaves it free to move again.
+        Vector3 here = game.GetLatticeLocalPosition(5, 0);
+        blue50.SetPos(here.x, here.y);
+        blue50.StartMove();
+        RunSeconds(0.5f);
+        Assert.False(blue50.isMoving);
 
         Swap(5, 0, 6, 0);
         RunSeconds(1);
