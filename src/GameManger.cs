@@ -104,7 +104,7 @@ public class GameManger : MonoBehaviour
                                     }
                                 }
                             }
-                            while (canLoadItemLattice.Count > 0)
+                            while (canLoadItemLattice.Count > 0 && !haveDoITNDefulItemCount)
                             {
                                 Lattice randomSpawnLattice = canLoadItemLattice[UnityEngine.Random.Range(0, canLoadItemLattice.Count)];
                                 //Get Assign Item
@@ -135,8 +135,8 @@ public class GameManger : MonoBehaviour
                                     curGetITNItemCount += gameLevel.itemITNSetting.needCount;
                                     SetGameStatus(GameStatus.ITNDfulItemCount);
                                     // The bonus state returns to Gaming when done.
-                                    // haveDoITNDefulItemCount then keeps this same step from also
-                                    // counting the ITN pieces down.
+                                    // haveDoITNDefulItemCount then keeps this same step from
+                                    // spawning again or counting the ITN pieces down.
                                     break;
                                 }
                                 else
@@ -655,6 +655,7 @@ public class GameManger : MonoBehaviour
     {
         if (Input.GetMouseButtonDown(0))
         {
+            onClickLattice = null;
             Lattice touchLattice = GetTouchLattice();
             if (!Lattice.IsNull(touchLattice))
             {
@@ -946,6 +947,7 @@ public class GameManger : MonoBehaviour
                                 Lattice get_Lattice = extendLattice[i];
                                 if (!listLattices.Contains(get_Lattice))
                                 {
+                                    get_Lattice.isInPopCompose = true;
                                     listLattices.AddLattice(get_Lattice);
                                 }
                                 else
@@ -1593,7 +1595,7 @@ public class GameManger : MonoBehaviour
                             newLayer.layerObject.transform.localPosition = newItemPos;
                             if (thisPopLatticeList.popCompose.composeItem.popPropsType == PopPropsType.Bomb)
                             {
-                                newDefulLayer.layerObject.GetComponent<UI_ItemUI>().SetTextureSize(160, 160);
+                                newLayer.layerObject.GetComponent<UI_ItemUI>().SetTextureSize(160, 160);
                             }
                         }
                         onShowGameScoreHUD(thisPopLatticeList.popCompose.score, GetLatticeLocalPosition(dropingLattice));

@@ -44,7 +44,7 @@ public class PuzzlePopProps : MonoBehaviour {
 			if (string.IsNullOrEmpty( propID)){
 				propID = "Props" + i;
 			}
-			props[i].playerOwnCount = PlayerPrefs.GetInt("PropsPlayerOwnCount" + propID );
+			props[i].playerOwnCount = PlayerPrefs.GetInt("PropsPlayerOwnCount" + propID, props[i].playerOwnCount );
 		}
 	}
 	

@@ -19,6 +19,11 @@ public abstract class GameTest : IDisposable
         Player.Reset();
         UnityEngine.Random.seed = 7;
         GameStart.Register();
+        // The assets stay for the run, so the props' owned counts go back to those a launch has.
+        for (int i = 0; i < GameAssets.puzzlePopProps.propCount; i++)
+        {
+            GameAssets.puzzlePopProps.GetProp(i).playerOwnCount = new PuzzlePopProps.PropsData().playerOwnCount;
+        }
     }
 
     /// <summary>Taps the active button with that name, as the example's tap does.</summary>

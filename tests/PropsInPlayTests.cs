@@ -14,7 +14,7 @@ public class PropsInPlayTests : GameTest
         return null;
     }
 
-    /// <summary>Saves that count for every prop, as a player who owns them has it; a new player owns none.</summary>
+    /// <summary>Saves that count for every prop, as a player who owns them has it; a new player owns two of each.</summary>
     static void OwnEveryProp(int count)
     {
         for (int i = 0; i < GameAssets.puzzlePopProps.propCount; i++)
@@ -84,11 +84,13 @@ public class PropsInPlayTests : GameTest
     }
 
     [Fact]
-    public void SavedCountsAreShownAndAPropNotOwnedCannotBeChosen()
+    public void SavedCountsAreShownANewPlayerHasTwoAndAPropNotOwnedCannotBeChosen()
     {
         PlayerPrefs.SetInt("PropsPlayerOwnCountSamePop", 5);
+        PlayerPrefs.SetInt("PropsPlayerOwnCountClearLattice", 0);
         GameManger game = PlayLevel(0, 0);
         Assert.Equal("5", Slot("SamePop").propCount.text);
+        Assert.Equal("2", Slot("Horizontal").propCount.text);
 
         Assert.True(Player.Tap(Slot("ClearLattice").gameObject));
         Assert.Equal(GameStatus.Gaming, game.gameStatus);
@@ -114,6 +116,7 @@ public class PropsInPlayTests : GameTest
     public void TheAddButtonOpensTheStoresPropsAndABoughtPropShowsItsCountOnTheBar()
     {
         PlayerPrefs.SetInt("PlayerDiamond", 30);
+        OwnEveryProp(0);
         PlayLevel(0, 0);
         Tap("addButton");
         RunSeconds(1);

@@ -40,14 +40,14 @@ public class StoreTests : GameTest
         Tap("payButton");
         RunSeconds(1);
         Assert.Equal(2, data.diamond);
-        Assert.Equal(3, PlayerPrefs.GetInt("PropsPlayerOwnCountClearLattice"));
+        Assert.Equal(5, PlayerPrefs.GetInt("PropsPlayerOwnCountClearLattice"));   // a new player's two and the three bought
         Assert.True(UI_StoreUI_SuccessfulPurchaseUI.inter.successfulUI.activeSelf);
         Assert.Equal(0, Rows());
 
         Tap("storeButton");
         Tap("payButton");
         Assert.Equal(2, data.diamond);
-        Assert.Equal(3, PlayerPrefs.GetInt("PropsPlayerOwnCountClearLattice"));
+        Assert.Equal(5, PlayerPrefs.GetInt("PropsPlayerOwnCountClearLattice"));
         Assert.True(UI_StoreUI_SuccessfulPurchaseUI.inter.failedUI.activeSelf);
         Assert.False(UI_StoreUI_SuccessfulPurchaseUI.inter.successfulUI.activeSelf);
     }
