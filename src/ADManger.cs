@@ -119,12 +119,12 @@ public class ADManger : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs on every scene load and creates the banner if none exists, without the date or network
+    /// Runs on every scene load and creates the banner if none exists, under the date and network
     /// checks done in Init.
     /// </summary>
     void OnLevelWasLoaded()
     {
-        if (null == banner1)
+        if (null == banner1 && isShowDate && Application.internetReachability != NetworkReachability.NotReachable)
         {
             banner1 = GoogleMobileAd.CreateAdBanner(TextAnchor.LowerCenter, GADBannerSize.BANNER);
         }
@@ -155,6 +155,11 @@ public class ADManger : MonoBehaviour
 
     public static void ShowInterstitial()
     {
+        // Nothing is shown until Init has loaded an interstitial, so not before the show date.
+        if (!inter.IsInterstisialsAdReady)
+        {
+            return;
+        }
         if (Application.internetReachability == NetworkReachability.NotReachable)
         {
             Debug.Log("Not Reachable");

@@ -27,6 +27,9 @@ public class GameLevel : MonoBehaviour {
 			if (isDefulPass){
 				return true;
 			}	
+			if (Application.isEditor){
+				return _isPassEditor;
+			}
 			return _isPassRun ;
 		}
 	}

@@ -135,12 +135,6 @@ public class UI_FriendsUI : MonoBehaviour
 		// object.
 		UI_FriendsUI_FriendObjectUI temp = go.GetComponent< UI_FriendsUI_FriendObjectUI>();
 
-		// Rows flagged as invitable return here, so the invite is sent only for rows flagged
-		// false.
-		if(temp.isInvitabFriend)
-		{
-			return;
-		}
 		FacebookManger.inter.Invite( new string[]{ temp.userInfo.Id } ,OnAppRequestCompleteAction);
 	}
 

@@ -120,11 +120,15 @@ public class UI_VideoRewardsUI : MonoBehaviour
         inter.defulUI.SetActive(true);
         inter.addEnergyUI.SetActive(false);
 
-        // The watch button is never turned back on in the code shown, so once hidden it stays
-        // hidden.
+        // Each opening shows the watch button again while a video is ready and today's limit is
+        // not used up.
         if (!Advertisement.IsReady())
         {
             inter.watchButton.gameObject.SetActive(false);
+        }
+        else
+        {
+            inter.watchButton.gameObject.SetActive(PlayerDataManger.inter.canGetVideoReward);
         }
 
         AudionManger.inter.Play("PUZZLE_Success_Harp_Three_Note_Fast_Wet_stereo");
@@ -147,7 +151,7 @@ public class UI_VideoRewardsUI : MonoBehaviour
         switch (result)
         {
             case ShowResult.Failed://失败
-                // A failed video hides the button for the rest of this panel's life.
+                // A failed video hides the button until the panel is opened again.
                 watchButton.gameObject.SetActive(false);
                 break;
             case ShowResult.Finished://完成后

@@ -46,7 +46,7 @@ public class FriendsTests : GameTest, IDisposable
         Tap("inviteButton");
         Assert.Equal(new[] { "Cat GIFT" }, Rows());
         Tap("friendsObject");
-        Assert.DoesNotContain("App request", log.ToString());
+        Assert.Contains("\"to\":\"4\"", log.ToString());
 
         Player.Tap(UI_FriendsUI.inter.inviteButton.gameObject);
         Assert.Equal(new[] { "Ann INVITE", "Bob INVITE" }, Rows());

@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using Xunit;
 
@@ -128,8 +129,18 @@ public class StoreTests : GameTest
         RunSeconds(1);
         Assert.False(UI_VideoRewardsUI.inter.background.activeSelf);
 
+        // The day's limit used up hides the watch button; a new day shows it again.
+        data.playerNewDayData.videoGetMoves = PlayerDataManger.maxVideoReward;
         data.energy = 0;
         Tap("playButton");
+        RunSeconds(0.1f);
+        Assert.False(UI_VideoRewardsUI.inter.watchButton.gameObject.activeSelf);
+        Player.Tap(UI_VideoRewardsUI.inter.closeButton.gameObject);
+        PlayerPrefs.SetString("PlayerNewDay", DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd"));
+        Tap("playButton");
+        RunSeconds(0.1f);
+        Assert.True(UI_VideoRewardsUI.inter.watchButton.gameObject.activeSelf);
+
         Tap("goToStoreButton");
         Assert.True(UI_StoreUI.inter.background.activeSelf);
         Assert.True(UI_StoreUI.inter.buyEnegyUI.activeSelf);

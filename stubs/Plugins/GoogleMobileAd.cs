@@ -70,7 +70,6 @@ public static class GoogleMobileAd
 
     public static void LoadInterstitialAd()
     {
-        if (IsInterstitialReady) return;
         IsInterstitialReady = true;
         controller.Loaded();
     }
