@@ -119,14 +119,14 @@ public class ADManger : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs on every scene load and creates the banner if none exists, under the date and network
-    /// checks done in Init.
+    /// Runs on every scene load and, while no banner exists (Init skipped it before the show date
+    /// or offline), runs Init again, so the banner comes only with the SDK set up.
     /// </summary>
     void OnLevelWasLoaded()
     {
-        if (null == banner1 && isShowDate && Application.internetReachability != NetworkReachability.NotReachable)
+        if (null == banner1)
         {
-            banner1 = GoogleMobileAd.CreateAdBanner(TextAnchor.LowerCenter, GADBannerSize.BANNER);
+            Init();
         }
     }
 
