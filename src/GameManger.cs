@@ -68,7 +68,7 @@ public class GameManger : MonoBehaviour
             haveDoITNDefulItemCount = true;
             break;
             case GameStatus.Gaming:
-                curselectLattice = null;
+                curSelectLattice = null;
                 curTouchLattice = null;
                 isTouching = false;
                 // Step changes are handled in a fixed order each time play resumes. Pending
@@ -198,7 +198,7 @@ public class GameManger : MonoBehaviour
         }
     }
 
-    public void onGameSetpChangeEvent(int changeStep)
+    public void onGameStepChangeEvent(int changeStep)
     {
         if (changeStep != 0)
         {
@@ -380,7 +380,7 @@ public class GameManger : MonoBehaviour
     private List<UI_ItemUI> ITNItems = new List<UI_ItemUI>();
     private List<Item.SpecialEventSetting> replacedItemsSpecialEvents = new List<Item.SpecialEventSetting>();
     private PopLatticeList whetherPopLattice = null;
-    private Lattice curselectLattice = null;
+    private Lattice curSelectLattice = null;
     private List<Lattice> lineLattices = new List<Lattice>();
     private List<UI_ItemUI> curMoveItem = new List<UI_ItemUI>();
     private List<UI_ItemUI> curDeathingItem = new List<UI_ItemUI>();
@@ -448,7 +448,7 @@ public class GameManger : MonoBehaviour
         onItemPop += gamingData.OnItemPop;
         onGameScoreChange += gamingData.OnGameScoreChange;
         onGameStepChange += gamingData.OnGameStepChange;
-        onGameStepChange += onGameSetpChangeEvent;
+        onGameStepChange += onGameStepChangeEvent;
         onShowGameScoreHUD += onShowGameScoreHUDEvent;
 
         switch (gameLevel.levelType)
@@ -532,12 +532,12 @@ public class GameManger : MonoBehaviour
                 {
                     ClearAllDroping();
                     comboCount = 0;
-                    if (curselectLattice != null && curTouchLattice != null)
+                    if (curSelectLattice != null && curTouchLattice != null)
                     {
-                        if (SwichLattice(curTouchLattice, curselectLattice))
+                        if (SwitchLattice(curTouchLattice, curSelectLattice))
                         {
                             curTouchLattice = null;
-                            curselectLattice = null;
+                            curSelectLattice = null;
                         }
                         SetAllItemPosition(GameStatus.Gaming);
                     }
@@ -550,12 +550,12 @@ public class GameManger : MonoBehaviour
                 {
                     comboCount += 1;
                     SetGameStatus(GameStatus.PopCompose);
-                    if (curselectLattice != null && curTouchLattice != null)
+                    if (curSelectLattice != null && curTouchLattice != null)
                     {
                         // A player swap costs a step only when it produced a match.
                         onGameStepChange(-1);
                         curTouchLattice = null;
-                        curselectLattice = null;
+                        curSelectLattice = null;
                     }
                 }
                 break;
@@ -723,10 +723,10 @@ public class GameManger : MonoBehaviour
                         hideGround.Add(thisGround);
                         hideLattices.Add(setLattice);
                     }
-                    int c = Mathf.Abs(x - y);
+                    int diagonal = Mathf.Abs(x - y);
                     // The floor colour alternates by the parity of |x-y| to give a checkerboard.
                     // Odd cells are white and even cells are light grey.
-                    Color setColor = (c % 2 == 1 ? Color.white : new Color(0.8f, 0.8f, 0.8f, 1.0f));
+                    Color setColor = (diagonal % 2 == 1 ? Color.white : new Color(0.8f, 0.8f, 0.8f, 1.0f));
                     thisGround.SetColor(setColor);
                     groundObject.transform.localPosition = new Vector3(x * 128, y * 128);
                     thisGround.SetGround(getLattice.isGetDropItemLattice, getLattice.isHide, gameLevel.getGroundSetting);
@@ -867,7 +867,7 @@ public class GameManger : MonoBehaviour
     IEnumerator DoITNDfulItemCount()
     {
         AudionManger.inter.Play(gameSoundSetting.ITNSound);
-        float ITNP = 0.4f;
+        float ITNChance = 0.4f;
         List<UI_ItemUI> allCanITNItems = new List<UI_ItemUI>();
         for (int x = 0; x < latticeMatrix.xCount; x++)
         {
@@ -891,9 +891,9 @@ public class GameManger : MonoBehaviour
             // The chance for each target piece to gain count is 10 divided by the number of
             // targets, clamped to the range 0.4 to 1. For example, 5 targets give 1.0 and 20
             // targets give 0.5. 40 targets would give 0.25, which is raised to 0.4.
-            ITNP = 10.0f / (float)allCanITNItems.Count;
-            ITNP = ITNP > 1.0f ? 1.0f : ITNP;
-            ITNP = ITNP < 0.4f ? 0.4f : ITNP;
+            ITNChance = 10.0f / (float)allCanITNItems.Count;
+            ITNChance = ITNChance > 1.0f ? 1.0f : ITNChance;
+            ITNChance = ITNChance < 0.4f ? 0.4f : ITNChance;
         }
 
         int incrementalCount = gameLevel.itemITNSetting.ITN;
@@ -902,7 +902,7 @@ public class GameManger : MonoBehaviour
         for(int i = 0; i < allCanITNItems.Count; i ++)
         {
             UI_ItemUI thisItemUI = allCanITNItems[i];
-            if (UnityEngine.Random.Range(0.0f, 1.0f) < ITNP)
+            if (UnityEngine.Random.Range(0.0f, 1.0f) < ITNChance)
             {
                 thisItemUI.SetCountIncremental(incrementalCount);
                 thisItemUI.SetGamingType(ItemGaingType.Show, UnityEngine.Random.Range(0.0f, 0.3f));
@@ -1045,34 +1045,34 @@ public class GameManger : MonoBehaviour
     {
         bool havePopPropsCompose = false;
         // If no swap is pending, this skips straight to match search.
-        if (Lattice.IsNull (curselectLattice) || Lattice.IsNull(curTouchLattice))
+        if (Lattice.IsNull (curSelectLattice) || Lattice.IsNull(curTouchLattice))
         {
             SetGameStatus(GameStatus.ComputingCompose);
         }
         else
         {
             //Process Defult switch script Props
-            if (IsHavePopPropLattice (curselectLattice) && !IsHavePopPropLattice (curTouchLattice))
+            if (IsHavePopPropLattice (curSelectLattice) && !IsHavePopPropLattice (curTouchLattice))
             {
-                Lattice.LatticeLayer curSelectPopPropsLayer = GetPropsLayerFromLattice(curselectLattice);
+                Lattice.LatticeLayer curSelectPopPropsLayer = GetPropsLayerFromLattice(curSelectLattice);
                 UI_ItemUI curSelectItemUI = curSelectPopPropsLayer.layerObject.GetComponent<UI_ItemUI>();
                 if (curSelectItemUI.popPropsType == PopPropsType.SamePop)
                 {
                     Lattice.LatticeLayer curTouchDefulLayer = GetDefulItemUILayerFromLattice(curTouchLattice);
                     if (curTouchDefulLayer != null)
                     {
-                        yield return StartCoroutine(LatticePop(curselectLattice, true, curTouchDefulLayer.layerObject.GetComponent<UI_ItemUI>().item, GamePopType.DefulPop));
+                        yield return StartCoroutine(LatticePop(curSelectLattice, true, curTouchDefulLayer.layerObject.GetComponent<UI_ItemUI>().item, GamePopType.DefulPop));
                         havePopPropsCompose = true;
                     }
                 }
             }
-            if (!IsHavePopPropLattice(curselectLattice) && IsHavePopPropLattice(curTouchLattice))
+            if (!IsHavePopPropLattice(curSelectLattice) && IsHavePopPropLattice(curTouchLattice))
             {
                 Lattice.LatticeLayer curTouchPopPropsLayer = GetPropsLayerFromLattice(curTouchLattice);
                 UI_ItemUI curTouchItemUI = curTouchPopPropsLayer.layerObject.GetComponent<UI_ItemUI>();
                 if (curTouchItemUI.popPropsType == PopPropsType.SamePop)
                 {
-                    Lattice.LatticeLayer curSelectDefulLayer = GetDefulItemUILayerFromLattice(curselectLattice);
+                    Lattice.LatticeLayer curSelectDefulLayer = GetDefulItemUILayerFromLattice(curSelectLattice);
                     if (curSelectDefulLayer != null)
                     {
                         yield return StartCoroutine(LatticePop(curTouchLattice, true, curSelectDefulLayer.layerObject.GetComponent<UI_ItemUI>().item, GamePopType.DefulPop));
@@ -1080,14 +1080,14 @@ public class GameManger : MonoBehaviour
                     }
                 }
             }
-            if (IsHavePopPropLattice(curselectLattice) && IsHavePopPropLattice(curTouchLattice)) //Process Script Props Switch
+            if (IsHavePopPropLattice(curSelectLattice) && IsHavePopPropLattice(curTouchLattice)) //Process Script Props Switch
             {
-                Lattice.LatticeLayer curSelectDefulLayer = GetDefulItemUILayerFromLattice(curselectLattice);
+                Lattice.LatticeLayer curSelectDefulLayer = GetDefulItemUILayerFromLattice(curSelectLattice);
                 Lattice.LatticeLayer curTouchDefulLayer = GetDefulItemUILayerFromLattice(curTouchLattice);
                 UI_ItemUI curSelectDefulItemUI = curSelectDefulLayer == null ? null : curSelectDefulLayer.layerObject.GetComponent<UI_ItemUI>();
                 UI_ItemUI curTouchDefulItemUI = curTouchDefulLayer == null ? null : curTouchDefulLayer.layerObject.GetComponent<UI_ItemUI>();
 
-                Lattice.LatticeLayer curSelectPopPropsLayer = GetPropsLayerFromLattice(curselectLattice);
+                Lattice.LatticeLayer curSelectPopPropsLayer = GetPropsLayerFromLattice(curSelectLattice);
                 Lattice.LatticeLayer curTouchPopPropsLayer = GetPropsLayerFromLattice(curTouchLattice);
                 UI_ItemUI curSelectItemUI = curSelectPopPropsLayer.layerObject.GetComponent<UI_ItemUI>();
                 UI_ItemUI curTouchItemUI = curTouchPopPropsLayer.layerObject.GetComponent<UI_ItemUI>();
@@ -1097,7 +1097,7 @@ public class GameManger : MonoBehaviour
                 {
                     if (curTouchItemUI.popPropsType == PopPropsType.VerticalPop || curTouchItemUI.popPropsType == PopPropsType.HorizontalPop)
                     {
-                        curselectLattice.RemoveDefulLayer(curSelectPopPropsLayer);
+                        curSelectLattice.RemoveDefulLayer(curSelectPopPropsLayer);
                         ItemObjectMangerPool.inter.HideObject(curSelectItemUI);
                         Vector3 popPosition = GetLatticeLocalPosition(curTouchLattice.x, curTouchLattice.y);
                         Lattice.LatticeLayer newPopLayer = null;
@@ -1197,7 +1197,7 @@ public class GameManger : MonoBehaviour
                     if (curTouchItemUI.popPropsType == PopPropsType.Bomb)
                     {
                         curSelectItemUI.effectSize = new Vector2(2, 3);
-                        curselectLattice.RemoveDefulLayer(curSelectPopPropsLayer);
+                        curSelectLattice.RemoveDefulLayer(curSelectPopPropsLayer);
                         curSelectItemUI.transform.localPosition = GetLatticeLocalPosition(curTouchLattice);
                         curTouchLattice.AddDefulLayer(curSelectPopPropsLayer);
                     }
@@ -1240,7 +1240,7 @@ public class GameManger : MonoBehaviour
                     for (int i = 0; i < getRangeLattices.Count; i ++)
                     {
                         Lattice thisGetRangeLattice = getRangeLattices[i];
-                        if (thisGetRangeLattice != curselectLattice && thisGetRangeLattice != curTouchLattice)
+                        if (thisGetRangeLattice != curSelectLattice && thisGetRangeLattice != curTouchLattice)
                         {
                             if (IsHavePopPropLattice(thisGetRangeLattice))
                             {
@@ -1261,7 +1261,7 @@ public class GameManger : MonoBehaviour
                     onShowGameScoreHUD(3000, GetLatticeLocalPosition(curTouchLattice));
                     AudionManger.inter.Play(gameSoundSetting.twoBombPopSound);
                     curTouchLattice.GetLastDefulLayer().layerObject.GetComponent<UI_ItemUI>().AddEffect(gameEffectSetting.bigBombEffect);
-                    yield return StartCoroutine(LatticePop(curselectLattice, true, null, GamePopType.DefulPop));
+                    yield return StartCoroutine(LatticePop(curSelectLattice, true, null, GamePopType.DefulPop));
                     yield return StartCoroutine(LatticePop(curTouchLattice, true, null, GamePopType.DefulPop));
                     for (int i = 0; i < propsRangeLattices.Count; i++)
                     {
@@ -1276,7 +1276,7 @@ public class GameManger : MonoBehaviour
                 {
                     // The same-colour target comes from whichever swapped cell still holds a plain
                     // piece. This decides which colour turns into line props.
-                    Lattice sameDefulLattice = curSelectDefulItemUI == null ? curTouchLattice : curselectLattice;
+                    Lattice sameDefulLattice = curSelectDefulItemUI == null ? curTouchLattice : curSelectLattice;
                     UI_ItemUI sameDefulItemUI = curSelectDefulItemUI == null ? curTouchDefulItemUI : curSelectDefulItemUI;
                     List<Lattice> thisSameLattice = new List<Lattice>();
                     List<Vector3> thisVectors = new List<Vector3>();
@@ -1298,7 +1298,7 @@ public class GameManger : MonoBehaviour
                     }
                     if (curSelectItemUI.popPropsType == PopPropsType.SamePop)
                     {
-                        thisSameLattice.Remove(curselectLattice);
+                        thisSameLattice.Remove(curSelectLattice);
                     }
                     else
                     {
@@ -1313,7 +1313,7 @@ public class GameManger : MonoBehaviour
                     for (int i = 0; i < thisSameLattice.Count; i++)
                     {
                         Lattice thisGetLattice = thisSameLattice[i];
-                        if (thisGetLattice != curselectLattice && thisGetLattice != curTouchLattice)
+                        if (thisGetLattice != curSelectLattice && thisGetLattice != curTouchLattice)
                         {
                             // The converted pieces alternate between vertical and horizontal line
                             // props, starting with vertical.
@@ -1333,7 +1333,7 @@ public class GameManger : MonoBehaviour
                         yield return StartCoroutine(LatticePop(thisSameLattice[i], true, sameDefulItemUI.item, GamePopType.DefulPop));
                         yield return new WaitForSeconds(0.15f);
                     }
-                    yield return StartCoroutine(LatticePop(curselectLattice, true, null, GamePopType.DefulPop));
+                    yield return StartCoroutine(LatticePop(curSelectLattice, true, null, GamePopType.DefulPop));
                     yield return StartCoroutine(LatticePop(curTouchLattice, true, null, GamePopType.DefulPop));
                     havePopPropsCompose = true;
                     ClearHighlightLattice();
@@ -1353,7 +1353,7 @@ public class GameManger : MonoBehaviour
                             if (UnityEngine.Random.Range(0.0f, 1.0f) < 0.5f)
                             {
                                 Lattice thisGetLattice = latticeMatrix.GetLattice(x, y);
-                                if (!Lattice.IsNull(thisGetLattice) && thisGetLattice != curselectLattice && thisGetLattice != curTouchLattice)
+                                if (!Lattice.IsNull(thisGetLattice) && thisGetLattice != curSelectLattice && thisGetLattice != curTouchLattice)
                                 {
                                     toPopLatticeList.Add(thisGetLattice);
                                     SetLatticeItemStatus(thisGetLattice, ItemGaingType.OnHighlight);
@@ -1368,7 +1368,7 @@ public class GameManger : MonoBehaviour
                             }
                         }
                     }
-                    yield return StartCoroutine(LatticePop(curselectLattice, true, null, GamePopType.DefulPop));
+                    yield return StartCoroutine(LatticePop(curSelectLattice, true, null, GamePopType.DefulPop));
                     yield return StartCoroutine(LatticePop(curTouchLattice, true, null, GamePopType.DefulPop));
                 }
 
@@ -1406,14 +1406,14 @@ public class GameManger : MonoBehaviour
                     for (int i = 0; i < sameToPopLattice.Count; i++)
                     {
                         Lattice thisGetLattice = sameToPopLattice[i];
-                        if (!Lattice.IsNull (thisGetLattice) && thisGetLattice != curselectLattice && thisGetLattice != curTouchLattice)
+                        if (!Lattice.IsNull (thisGetLattice) && thisGetLattice != curSelectLattice && thisGetLattice != curTouchLattice)
                         {
                             yield return StartCoroutine(LatticePop(thisGetLattice, true, null, GamePopType.DefulPop));
                         }
                     }
                     onGameScoreChange(curTouchItemUI.item.score * sameToPopLattice.Count);
                     onShowGameScoreHUD(curTouchItemUI.item.score * sameToPopLattice.Count, GetLatticeLocalPosition(curTouchLattice));
-                    yield return StartCoroutine(LatticePop(curselectLattice, true, null, GamePopType.DefulPop));
+                    yield return StartCoroutine(LatticePop(curSelectLattice, true, null, GamePopType.DefulPop));
                     yield return StartCoroutine(LatticePop(curTouchLattice, true, null, GamePopType.DefulPop));
                     havePopPropsCompose = true;
                 }
@@ -1429,7 +1429,7 @@ public class GameManger : MonoBehaviour
             yield return new WaitForSeconds(0.3f);
             SetAllItemPosition(GameStatus.DropItem);
             onGameStepChange(-1);
-            curselectLattice = null;
+            curSelectLattice = null;
             curTouchLattice = null;
             
         }
@@ -1498,32 +1498,32 @@ public class GameManger : MonoBehaviour
             switch (thisPopLatticeList.popCompose.composeType)
             {
                 case POPComposeSetting.POPComposeType.DefulPop:
-                    Lattice doSEventLattice = null;
+                    Lattice specialEventLattice = null;
                     for (int k = 0; k < thisPopLatticeList.latticeCount; k++)
                     {
                         Lattice thisLattice = thisPopLatticeList.GetLattice(k);
                         // The pop that runs special events is placed on a cell that just moved
                         // when possible, otherwise on a random cell of the match.
-                        if (thisLattice.isDroping && doSEventLattice == null)
+                        if (thisLattice.isDroping && specialEventLattice == null)
                         {
-                            doSEventLattice = thisLattice;
+                            specialEventLattice = thisLattice;
                         }
                     }
-                    if (doSEventLattice == null)
+                    if (specialEventLattice == null)
                     {
-                        doSEventLattice = thisPopLatticeList.GetLattice(UnityEngine.Random.Range(0, thisPopLatticeList.latticeCount));
+                        specialEventLattice = thisPopLatticeList.GetLattice(UnityEngine.Random.Range(0, thisPopLatticeList.latticeCount));
                     }
                     for (int k = 0; k < thisPopLatticeList.latticeCount; k++)
                     {
                         Lattice thisLattice = thisPopLatticeList.GetLattice(k);
-                        bool doSEvent = (thisLattice == doSEventLattice) ? true : false;
+                        bool isDoSpecialEvent = (thisLattice == specialEventLattice) ? true : false;
                         if (GetPropsLayerFromLattice (thisLattice) != null)
                         {
-                            yield return StartCoroutine(LatticePop(thisLattice, true, thisPopLatticeList.popItem, GamePopType.DefulPop, true, 0, k, doSEvent));
+                            yield return StartCoroutine(LatticePop(thisLattice, true, thisPopLatticeList.popItem, GamePopType.DefulPop, true, 0, k, isDoSpecialEvent));
                         }
                         else
                         {
-                            StartCoroutine(LatticePop(thisLattice, true, thisPopLatticeList.popItem, GamePopType.DefulPop, true, 0, k, doSEvent));
+                            StartCoroutine(LatticePop(thisLattice, true, thisPopLatticeList.popItem, GamePopType.DefulPop, true, 0, k, isDoSpecialEvent));
                         }
                     }
 
@@ -1570,14 +1570,14 @@ public class GameManger : MonoBehaviour
                     for (int k = 0; k < thisPopLatticeList.latticeCount; k++)
                     {
                         Lattice thisLattice = thisPopLatticeList.GetLattice(k);
-                        bool doSEvent = (thisLattice == dropingLattice) ? true : false;
+                        bool isDoSpecialEvent = (thisLattice == dropingLattice) ? true : false;
                         if (GetPropsLayerFromLattice(thisLattice) != null)
                         {
-                            yield return StartCoroutine(LatticePop(thisLattice, true, thisPopLatticeList.popItem, GamePopType.DefulPop, true, 0, k, doSEvent));
+                            yield return StartCoroutine(LatticePop(thisLattice, true, thisPopLatticeList.popItem, GamePopType.DefulPop, true, 0, k, isDoSpecialEvent));
                         }
                         else
                         {
-                            StartCoroutine(LatticePop(thisLattice, true, thisPopLatticeList.popItem, GamePopType.DefulPop, true, 0, k, doSEvent));
+                            StartCoroutine(LatticePop(thisLattice, true, thisPopLatticeList.popItem, GamePopType.DefulPop, true, 0, k, isDoSpecialEvent));
                         }
                     }
                     if (dropingLattice != null)
@@ -1621,14 +1621,14 @@ public class GameManger : MonoBehaviour
                     for (int k = 0; k < thisPopLatticeList.latticeCount; k++)
                     {
                         Lattice thisLattice = thisPopLatticeList.GetLattice(k);
-                        bool doSEvent = (thisLattice == spawnDropingLattice) ? true : false;
+                        bool isDoSpecialEvent = (thisLattice == spawnDropingLattice) ? true : false;
                         if (GetPropsLayerFromLattice(thisLattice) != null)
                         {
-                            yield return StartCoroutine(LatticePop(thisLattice, true, thisPopLatticeList.popItem, GamePopType.DefulPop, true, 0, k, doSEvent));
+                            yield return StartCoroutine(LatticePop(thisLattice, true, thisPopLatticeList.popItem, GamePopType.DefulPop, true, 0, k, isDoSpecialEvent));
                         }
                         else
                         {
-                            StartCoroutine(LatticePop(thisLattice, true, thisPopLatticeList.popItem, GamePopType.DefulPop, true, 0, k, doSEvent));
+                            StartCoroutine(LatticePop(thisLattice, true, thisPopLatticeList.popItem, GamePopType.DefulPop, true, 0, k, isDoSpecialEvent));
                         }
                     }
                     if (spawnDropingLattice != null)
@@ -2202,21 +2202,21 @@ public class GameManger : MonoBehaviour
                     // A hint candidate pattern may hold at most two item kinds, and one of them
                     // must appear exactly once. Swapping that single piece could then make the
                     // pattern uniform. Three or more kinds give up at once.
-                    if (getCountInfo.getItemSort > 2) 
+                    if (getCountInfo.getItemKindCount > 2) 
                     {
                         return null;
                     }
-                    if (getCountInfo.getItemSort > 1)
+                    if (getCountInfo.getItemKindCount > 1)
                     {
-                        bool isNull = true;
-                        for (int i = 0; i < getCountInfo.getItemSort; i ++)
+                        bool noSingleItem = true;
+                        for (int i = 0; i < getCountInfo.getItemKindCount; i ++)
                         {
                             if (getCountInfo.count[i] == 1)
                             {
-                                isNull = false;
+                                noSingleItem = false;
                             }
                         }
-                        if (isNull)
+                        if (noSingleItem)
                         {
                             return null;
                         }
@@ -2226,11 +2226,11 @@ public class GameManger : MonoBehaviour
         }
         // One kind means the pattern already matches and needs no move. Zero kinds means it was
         // empty. Neither is reported as a possible move.
-        if (getCountInfo.getItemSort <= 0)
+        if (getCountInfo.getItemKindCount <= 0)
         {
             return null;
         }
-        else if (getCountInfo.getItemSort == 1)
+        else if (getCountInfo.getItemKindCount == 1)
         {
             return null;
         }
@@ -2239,7 +2239,7 @@ public class GameManger : MonoBehaviour
 
     void WhetherCanGaming_PopCompose()
     {
-        PopLatticeList nullPopLatticeList = new PopLatticeList();
+        PopLatticeList fallbackPopLatticeList = new PopLatticeList();
         for (int i = popComposeSetting.POPComposeCount - 1; i >= 0; i --)
         {
             POPComposeSetting.POPCompose compose = popComposeSetting.GetPopCompose(i);
@@ -2263,8 +2263,8 @@ public class GameManger : MonoBehaviour
                         {
                             for (int checkY = 0; checkY < thisCM.yCount; checkY ++)
                             {
-                                Lattice gL = thisCM.GetLattice(checkX, checkY);
-                                if (gL == switchLattice)
+                                Lattice checkLattice = thisCM.GetLattice(checkX, checkY);
+                                if (checkLattice == switchLattice)
                                 {
                                     xPos = checkX;
                                     yPos = checkY;
@@ -2278,7 +2278,7 @@ public class GameManger : MonoBehaviour
                         for (int k = 0; k < 4; k++)
                         {
                             LatticeMatrix toSwitchCM = GetComposeMatrix(x, y, compose);
-                            bool isPopCompometsable = false;
+                            bool isSwitched = false;
                             int swX = x + xPos;
                             int swY = y + yPos;
                             Lattice nowLattice = latticeMatrix.GetLattice(swX, swY);
@@ -2298,7 +2298,7 @@ public class GameManger : MonoBehaviour
                                         {
                                             toSwitchCM.SetLattice(xPos, yPos + 1, nowLattice);
                                         }
-                                        isPopCompometsable = true;
+                                        isSwitched = true;
                                     }
                                     break;
                                 case 1:
@@ -2310,7 +2310,7 @@ public class GameManger : MonoBehaviour
                                         {
                                             toSwitchCM.SetLattice(xPos, yPos - 1, nowLattice);
                                         }
-                                        isPopCompometsable = true;
+                                        isSwitched = true;
                                     }
                                     break;
                                 case 2:
@@ -2322,7 +2322,7 @@ public class GameManger : MonoBehaviour
                                         {
                                             toSwitchCM.SetLattice(xPos - 1, yPos, nowLattice);
                                         }
-                                        isPopCompometsable = true;
+                                        isSwitched = true;
                                     }
                                     break;
                                 case 3:
@@ -2334,11 +2334,11 @@ public class GameManger : MonoBehaviour
                                         {
                                             toSwitchCM.SetLattice(xPos + 1, yPos, nowLattice);
                                         }
-                                        isPopCompometsable = true;
+                                        isSwitched = true;
                                     }
                                     break;
                             }
-                            if (isPopCompometsable)
+                            if (isSwitched)
                             {
                                 PopLatticeList popLatticeList = GetPopLatticeList(toSwitchCM, compose);
                                 if (popLatticeList != null && popLatticeList.latticeCount >= 3)
@@ -2353,7 +2353,7 @@ public class GameManger : MonoBehaviour
                     // recorded only once (latticeCount <= 0), and only used when no plain
                     // three-match move is found.
                     Lattice.LatticeLayer thisPropsLayer = GetPropsLayerFromLattice(thisLattice);
-                    if (thisPropsLayer != null && nullPopLatticeList.latticeCount <= 0 && CanSwitchLattice(thisLattice))
+                    if (thisPropsLayer != null && fallbackPopLatticeList.latticeCount <= 0 && CanSwitchLattice(thisLattice))
                     {
                         UI_ItemUI thisPropsItem = thisPropsLayer.layerObject.GetComponent<UI_ItemUI>();
                         if (thisPropsItem.popPropsType == PopPropsType.Line)
@@ -2365,9 +2365,9 @@ public class GameManger : MonoBehaviour
                                 if (IsCanLineLattice(thisSideLattice) && GetDefulItemUILayerFromLattice(thisSideLattice) != null)
                                 {
                                     List<Lattice> getSameLattices = GetSameLatticesInSide(thisSideLattice);
-                                    nullPopLatticeList = new PopLatticeList();
-                                    nullPopLatticeList.AddLattice(thisLattice);
-                                    nullPopLatticeList.AddRangeLattice(getSameLattices);
+                                    fallbackPopLatticeList = new PopLatticeList();
+                                    fallbackPopLatticeList.AddLattice(thisLattice);
+                                    fallbackPopLatticeList.AddRangeLattice(getSameLattices);
                                     break;
                                 }
                             }
@@ -2380,9 +2380,9 @@ public class GameManger : MonoBehaviour
                                 Lattice thisSideLattice = sideLattices[i2];
                                 if (CanSwitchLattice(thisSideLattice) && GetDefulItemUILayerFromLattice(thisSideLattice) != null)
                                 {
-                                    nullPopLatticeList = new PopLatticeList();
-                                    nullPopLatticeList.AddLattice(thisLattice);
-                                    nullPopLatticeList.AddLattice(thisSideLattice);
+                                    fallbackPopLatticeList = new PopLatticeList();
+                                    fallbackPopLatticeList.AddLattice(thisLattice);
+                                    fallbackPopLatticeList.AddLattice(thisSideLattice);
                                     break;
                                 }
                             }
@@ -2401,9 +2401,9 @@ public class GameManger : MonoBehaviour
                                         UI_ItemUI sidePropsItem = getLayer.layerObject.GetComponent<UI_ItemUI>();
                                         if (sidePropsItem.popPropsType != PopPropsType.Line)
                                         {
-                                            nullPopLatticeList = new PopLatticeList();
-                                            nullPopLatticeList.AddLattice(thisLattice);
-                                            nullPopLatticeList.AddLattice(thisSideLattice);
+                                            fallbackPopLatticeList = new PopLatticeList();
+                                            fallbackPopLatticeList.AddLattice(thisLattice);
+                                            fallbackPopLatticeList.AddLattice(thisSideLattice);
                                             break;
                                         }
                                     }
@@ -2418,10 +2418,10 @@ public class GameManger : MonoBehaviour
             }
         }
         
-        if (nullPopLatticeList != null && nullPopLatticeList.latticeCount > 0)
+        if (fallbackPopLatticeList != null && fallbackPopLatticeList.latticeCount > 0)
         {
             ClearPromptLattice();
-            whetherPopLattice = nullPopLatticeList;
+            whetherPopLattice = fallbackPopLatticeList;
         }
         else
         {
@@ -2430,7 +2430,7 @@ public class GameManger : MonoBehaviour
     }
     void WhetherCanGaming_Line()
     {
-        PopLatticeList nullPopLatticeList = new PopLatticeList();
+        PopLatticeList fallbackPopLatticeList = new PopLatticeList();
         PopLatticeList validPopLatticeList = new PopLatticeList();
         for (int x = 0; x < latticeMatrix.xCount; x ++)
         {
@@ -2438,9 +2438,9 @@ public class GameManger : MonoBehaviour
             {
                 List<Lattice> excludeLattices = new List<Lattice>();
                 Lattice thisLattice = latticeMatrix.GetLattice(x, y);
-                if (nullPopLatticeList.latticeCount <= 0 && IsLineProps(thisLattice))
+                if (fallbackPopLatticeList.latticeCount <= 0 && IsLineProps(thisLattice))
                 {
-                    nullPopLatticeList.AddLattice(thisLattice);
+                    fallbackPopLatticeList.AddLattice(thisLattice);
                 }
                 List<Lattice> sameLattices = GetSameLatticesInSide(thisLattice, excludeLattices);
                 excludeLattices.AddRange(sameLattices);
@@ -2453,9 +2453,9 @@ public class GameManger : MonoBehaviour
                 }
             }
         }
-        if (nullPopLatticeList != null)
+        if (fallbackPopLatticeList != null)
         {
-            whetherPopLattice = nullPopLatticeList;
+            whetherPopLattice = fallbackPopLatticeList;
         }
         else
         {
@@ -2487,7 +2487,7 @@ public class GameManger : MonoBehaviour
                 canSwitchLattices.Remove(randomLattice_1);
                 Lattice randomLattice_2 = canSwitchLattices[UnityEngine.Random.Range(0, canSwitchLattices.Count)];
                 canSwitchLattices.Remove(randomLattice_2);
-                SwichLattice(randomLattice_1, randomLattice_2);
+                SwitchLattice(randomLattice_1, randomLattice_2);
             }
             else
             {
@@ -2508,16 +2508,16 @@ public class GameManger : MonoBehaviour
 
     IEnumerator DoReplacedItem()
     {
-        List<Item.SpecialEventSetting> replacedSpecialEventDic = new List<Item.SpecialEventSetting>();
+        List<Item.SpecialEventSetting> mergedSpecialEvents = new List<Item.SpecialEventSetting>();
         List<Lattice> canReplacedLattices = new List<Lattice>();
         List<Item> specialItems = new List<Item>();
         for (int i = 0; i < replacedItemsSpecialEvents.Count; i ++)
         {
             Item.SpecialEventSetting thisSpecialEvent = replacedItemsSpecialEvents[i];
             Item.SpecialEventSetting haveSpecialEvent = null;
-            for (int j = 0; j < replacedSpecialEventDic.Count; j ++)
+            for (int j = 0; j < mergedSpecialEvents.Count; j ++)
             {
-                Item.SpecialEventSetting thisSEvent = replacedSpecialEventDic[j];
+                Item.SpecialEventSetting thisSEvent = mergedSpecialEvents[j];
                 if (thisSEvent.item == thisSpecialEvent.item)
                 {
                     haveSpecialEvent = thisSEvent;
@@ -2530,7 +2530,7 @@ public class GameManger : MonoBehaviour
             }
             else
             {
-                replacedSpecialEventDic.Add(thisSpecialEvent);
+                mergedSpecialEvents.Add(thisSpecialEvent);
                 specialItems.Add(thisSpecialEvent.item);
             }
         }
@@ -2540,15 +2540,15 @@ public class GameManger : MonoBehaviour
             for (int x = 0; x < latticeMatrix.xCount; x ++)
             {
                 Lattice thisLattice = latticeMatrix.GetLattice(x, y);
-                if (IscanReplacedLattice(thisLattice, specialItems))
+                if (IsCanReplacedLattice(thisLattice, specialItems))
                 {
                     canReplacedLattices.Add(thisLattice);
                 }
             }
         }
         List<Item.SpecialEventSetting> newSpecialEvents = new List<Item.SpecialEventSetting>();
-        List<List<Lattice>> repllacedItemLattices = new List<List<Lattice>>();
-        newSpecialEvents.AddRange(replacedSpecialEventDic);
+        List<List<Lattice>> replacedItemLattices = new List<List<Lattice>>();
+        newSpecialEvents.AddRange(mergedSpecialEvents);
         while (newSpecialEvents.Count > 0)
         {
             if (canReplacedLattices.Count <= 0)
@@ -2558,17 +2558,17 @@ public class GameManger : MonoBehaviour
             for (int i = 0; i < newSpecialEvents.Count && canReplacedLattices.Count > 0; i ++)
             {
                 Item.SpecialEventSetting thisSEvent = newSpecialEvents[i];
-                int slot = replacedSpecialEventDic.IndexOf(thisSEvent);
+                int slot = mergedSpecialEvents.IndexOf(thisSEvent);
                 // Each event slot keeps its own cell list, so the list at index slot pairs with
-                // replacedSpecialEventDic[slot].
-                while (repllacedItemLattices.Count < (slot + 1))
+                // mergedSpecialEvents[slot].
+                while (replacedItemLattices.Count < (slot + 1))
                 {
-                    repllacedItemLattices.Add(new List<Lattice>());
+                    replacedItemLattices.Add(new List<Lattice>());
                 }
                 // Replace events take turns drawing random cells until each event's count is used
                 // up or no cells are left.
                 Lattice reLattice = canReplacedLattices[UnityEngine.Random.Range(0, canReplacedLattices.Count)];
-                repllacedItemLattices[slot].Add(reLattice);
+                replacedItemLattices[slot].Add(reLattice);
                 canReplacedLattices.Remove(reLattice);
                 thisSEvent.count -= 1;
                 if (thisSEvent.count <= 0)
@@ -2577,18 +2577,18 @@ public class GameManger : MonoBehaviour
                 }
             }
         }
-        for (int i = 0; i < repllacedItemLattices .Count; i ++)
+        for (int i = 0; i < replacedItemLattices .Count; i ++)
         {
-            List<Lattice> thisReLattices = repllacedItemLattices[i];
-            Item.SpecialEventSetting thisEvent = replacedSpecialEventDic[i];
+            List<Lattice> thisReLattices = replacedItemLattices[i];
+            Item.SpecialEventSetting thisEvent = mergedSpecialEvents[i];
             onReplacedItems(thisReLattices, thisEvent.item);
         }
         
         yield return new WaitForSeconds(0.45f);
-        for (int i = 0; i < repllacedItemLattices.Count; i++)
+        for (int i = 0; i < replacedItemLattices.Count; i++)
         {
-            List<Lattice> thisReLattices = repllacedItemLattices[i];
-            Item.SpecialEventSetting thisEvent = replacedSpecialEventDic[i];
+            List<Lattice> thisReLattices = replacedItemLattices[i];
+            Item.SpecialEventSetting thisEvent = mergedSpecialEvents[i];
             for (int k = 0; k < thisReLattices.Count; k ++)
             {
                 Lattice thisRLattice = thisReLattices[k];
@@ -2711,17 +2711,17 @@ public class GameManger : MonoBehaviour
                 if (IsTouchLattice(touchLattice))
                 {
                     isTouching = true;
-                    if (curselectLattice == touchLattice)
+                    if (curSelectLattice == touchLattice)
                     {
                         clearSelectLattice = true;
                     }
                     else
                     {
-                        if (curselectLattice != null)
+                        if (curSelectLattice != null)
                         {
-                            SetLatticeItemStatus(curselectLattice, ItemGaingType.CancelSelect);
+                            SetLatticeItemStatus(curSelectLattice, ItemGaingType.CancelSelect);
                         }
-                        curselectLattice = touchLattice;
+                        curSelectLattice = touchLattice;
                         lineLattices.Add(touchLattice);
                         SetLatticeItemStatus(touchLattice, ItemGaingType.OnSelect);
                     }
@@ -2735,7 +2735,7 @@ public class GameManger : MonoBehaviour
 
         if (isTouching)
         {
-            if (IsLineProps(curselectLattice))
+            if (IsLineProps(curSelectLattice))
             {
                 GamingLine();
             }
@@ -2746,12 +2746,12 @@ public class GameManger : MonoBehaviour
                     if (isTouching)
                     {
                         Lattice thisLattice = GetTouchLattice();
-                        if (!Lattice.IsNull(thisLattice) && IsTouchLattice(thisLattice) && IsSideLattice(curselectLattice, thisLattice) && SwichLattice(curselectLattice, thisLattice))
+                        if (!Lattice.IsNull(thisLattice) && IsTouchLattice(thisLattice) && IsSideLattice(curSelectLattice, thisLattice) && SwitchLattice(curSelectLattice, thisLattice))
                         {
                             curTouchLattice = thisLattice;
                             isTouching = false;
                             clearSelectLattice = false;
-                            if (IsHavePopPropLattice(curselectLattice) || IsHavePopPropLattice(curTouchLattice))
+                            if (IsHavePopPropLattice(curSelectLattice) || IsHavePopPropLattice(curTouchLattice))
                             {
                                 SetAllItemPosition(GameStatus.ComputingPopPropsSwitch);
                             }
@@ -2773,11 +2773,11 @@ public class GameManger : MonoBehaviour
                     if (clearSelectLattice)
                     {
                         clearSelectLattice = false;
-                        if (curselectLattice != null)
+                        if (curSelectLattice != null)
                         {
-                            SetLatticeItemStatus(curselectLattice, ItemGaingType.CancelSelect);
+                            SetLatticeItemStatus(curSelectLattice, ItemGaingType.CancelSelect);
                         }
-                        curselectLattice = null;
+                        curSelectLattice = null;
                     }
                     isTouching = false;
 
@@ -2795,7 +2795,7 @@ public class GameManger : MonoBehaviour
             if (!Lattice.IsNull(touchLattice))
             {
                 isTouching = true;
-                curselectLattice = touchLattice;
+                curSelectLattice = touchLattice;
                 lineLattices.Add(touchLattice);
                 SetLatticeItemStatus(touchLattice, ItemGaingType.OnSelect);
             }
@@ -2918,7 +2918,7 @@ public class GameManger : MonoBehaviour
         {
             thisShowLineCountLabel = null;
             bool clearHead = false;
-            if (IsLineProps(curselectLattice))
+            if (IsLineProps(curSelectLattice))
             {
                 // A line that starts on a line prop needs only 2 cells. Plain lines need 3.
                 if (lineLattices.Count >= 2)
@@ -2941,7 +2941,7 @@ public class GameManger : MonoBehaviour
                     clearHead = true;
                 }
             }
-            curselectLattice = curTouchLattice = null;
+            curSelectLattice = curTouchLattice = null;
             if (clearHead)
             {
                 for (int i = 0; i < lineLattices.Count; i++)
@@ -3088,12 +3088,12 @@ public class GameManger : MonoBehaviour
         return null;
     }
 
-    public Lattice GetLatticeFromPosition(float xPos, float yPox)
+    public Lattice GetLatticeFromPosition(float xPos, float yPos)
     {
         // Local position maps to a cell by truncating division by the cell size. For example,
         // 200/128 gives column 1. This relies on piece colliders sitting at their lattice origin.
         int x = (int)(xPos / itemSize);
-        int y = (int)(yPox / itemSize);
+        int y = (int)(yPos / itemSize);
         return latticeMatrix.GetLattice(x, y);
     }
     #endregion
@@ -3140,7 +3140,7 @@ public class GameManger : MonoBehaviour
         return true;
     }
 
-    bool SwichLattice(Lattice thisLattice, Lattice targetLattice)
+    bool SwitchLattice(Lattice thisLattice, Lattice targetLattice)
     {
         if (Lattice.IsNull(thisLattice) || Lattice.IsNull(targetLattice))
         {
@@ -3331,33 +3331,33 @@ public class GameManger : MonoBehaviour
             }
         }
         // The remaining pieces are split into 12 equal bands, and one bonus prop is dropped in
-        // each band. With 30 plain pieces, c is 2 and band k picks index 2k or 2k+1. Below 12
-        // pieces c is 0, so Random.Range(0,0) returns 0 and every pick lands on the first lattice.
-        int c = Mathf.FloorToInt(defulLattices.Count / 12.0f);
-        List<Lattice> thisBomb = new List<Lattice>();
+        // each band. With 30 plain pieces, bandSize is 2 and band k picks index 2k or 2k+1. Below
+        // 12 pieces bandSize is 0, so Random.Range(0,0) returns 0 and every pick lands on the first lattice.
+        int bandSize = Mathf.FloorToInt(defulLattices.Count / 12.0f);
+        List<Lattice> bonusPropLattices = new List<Lattice>();
         for (int bombC = 0; bombC < 12; bombC ++)
         {
             if (gamingData.getGameStep > 0)
             {
                 PopPropsType[] addPropsType = new PopPropsType[]{ PopPropsType.HightScoreBomb, PopPropsType.HorizontalPop, PopPropsType.VerticalPop};
-                int thisLC = UnityEngine.Random.Range(bombC * c, bombC * c + c);
-                Lattice thisAddLattice = defulLattices[thisLC];
-                Lattice.LatticeLayer hightScoreBomb = GetLatticeLayer(itemManger.GetItem(addPropsType[UnityEngine.Random.Range(0, addPropsType.Length)]));
-                thisAddLattice.AddDefulLayer(hightScoreBomb);
-                hightScoreBomb.layerObject.transform.localPosition = GetLatticeLocalPosition(thisAddLattice.x, thisAddLattice.y);
-                hightScoreBomb.layerObject.GetComponent<UI_ItemUI>().isPropsCanPop = false;
+                int latticeIndex = UnityEngine.Random.Range(bombC * bandSize, bombC * bandSize + bandSize);
+                Lattice thisAddLattice = defulLattices[latticeIndex];
+                Lattice.LatticeLayer bonusPropLayer = GetLatticeLayer(itemManger.GetItem(addPropsType[UnityEngine.Random.Range(0, addPropsType.Length)]));
+                thisAddLattice.AddDefulLayer(bonusPropLayer);
+                bonusPropLayer.layerObject.transform.localPosition = GetLatticeLocalPosition(thisAddLattice.x, thisAddLattice.y);
+                bonusPropLayer.layerObject.GetComponent<UI_ItemUI>().isPropsCanPop = false;
                 SetLatticeItemStatus(thisAddLattice, ItemGaingType.Spawn);
                 onGameStepChange(-1);
-                thisBomb.Add(thisAddLattice);
+                bonusPropLattices.Add(thisAddLattice);
                 AddForceToLattice(thisAddLattice);
                 Vector3 linePos = itemRoot.transform.TransformPoint(GetLatticeLocalPosition(thisAddLattice));
                 FllowLineParticles.inter.Spawn(gamingData.stepUITransform.position, linePos);
                 yield return new WaitForSeconds(0.3f);
             }
         }
-        for (int thisBombC = 0; thisBombC < thisBomb.Count; thisBombC ++)
+        for (int thisBombC = 0; thisBombC < bonusPropLattices.Count; thisBombC ++)
         {
-            yield return StartCoroutine (LatticePop(thisBomb[thisBombC], true, null, GamePopType.DefulPop));
+            yield return StartCoroutine (LatticePop(bonusPropLattices[thisBombC], true, null, GamePopType.DefulPop));
             yield return new WaitForSeconds(0.2f);
         }
         isDoClearSurplusStep = false;
@@ -3549,7 +3549,7 @@ public class GameManger : MonoBehaviour
         return false;
     }
 
-    bool IscanReplacedLattice(Lattice thisLattice, List<Item> excludeItems)
+    bool IsCanReplacedLattice(Lattice thisLattice, List<Item> excludeItems)
     {
         Lattice.LatticeLayer thisDefulLayer = GetDefulItemUILayerFromLattice(thisLattice);
         if (thisDefulLayer == null)
@@ -3915,8 +3915,8 @@ public class GameManger : MonoBehaviour
         {
             for (int i = thisLattice.defulLayerCount - 1; i >= 0; i--)
             {
-                Lattice.LatticeLayer sideLattice = thisLattice.GetDefulLayer(i);
-                UI_ItemUI sideItemUI = sideLattice.layerObject.GetComponent<UI_ItemUI>();
+                Lattice.LatticeLayer sideLayer = thisLattice.GetDefulLayer(i);
+                UI_ItemUI sideItemUI = sideLayer.layerObject.GetComponent<UI_ItemUI>();
                 if (sideItemUI.sidePop)
                 {
                     StartCoroutine(LatticePop(thisLattice, false, null, GamePopType.SidePop, true, 0.0f, 0, true));
@@ -4041,7 +4041,7 @@ public class GameManger : MonoBehaviour
                                     curMoveNumber = i;
                                     waitTime += 0.04f;
                                 }
-                                if (thisLattice == curselectLattice)
+                                if (thisLattice == curSelectLattice)
                                 {
                                     thisItemUI.StartMove(0, ItemMoveType.None);
                                     
@@ -4063,7 +4063,7 @@ public class GameManger : MonoBehaviour
         }
     }
 
-    void SetLatticeObjectsPostion(Lattice thisLattice, int x, int y, bool instantly)
+    void SetLatticeObjectsPosition(Lattice thisLattice, int x, int y, bool instantly)
     {
         for (int i = thisLattice.defulLayerCount - 1; i >= 0; i--)
         {
@@ -4205,8 +4205,8 @@ public class GameManger : MonoBehaviour
         {
             for (int y = 0; y < compose.yCount; y++)
             {
-                Lattice youPoint = compose.GetLattice(x, y);
-                if (!youPoint.isNull)
+                Lattice composeLattice = compose.GetLattice(x, y);
+                if (!composeLattice.isNull)
                 {
                     Lattice matrixLattice = matrix.GetLattice(x, y);
                     if (!Lattice.IsNull(matrixLattice) && !matrixLattice.isInPopCompose)
@@ -4387,10 +4387,10 @@ public class GameManger : MonoBehaviour
     {
         for (int i = 0; i < popLatticeLists.Count; i++)
         {
-            PopLatticeList tempLattice = popLatticeLists[i];
-            for (int k = 0; k < tempLattice.latticeCount; k++)
+            PopLatticeList thisPopLatticeList = popLatticeLists[i];
+            for (int k = 0; k < thisPopLatticeList.latticeCount; k++)
             {
-                Lattice thisLattice = tempLattice.GetLattice(k);
+                Lattice thisLattice = thisPopLatticeList.GetLattice(k);
                 thisLattice.isInPopCompose = false;
             }
         }
@@ -4448,15 +4448,15 @@ public class GameManger : MonoBehaviour
         return latticeMatrix.GetMatrixHeight(xPos);
     }
 
-    void SetLatticeItemStatus(Lattice thislattice, ItemGaingType itemGamingType)
+    void SetLatticeItemStatus(Lattice thisLattice, ItemGaingType itemGamingType)
     {
-        if (Lattice.IsNull(thislattice))
+        if (Lattice.IsNull(thisLattice))
         {
             return;
         }
-        for (int i = 0; i < thislattice.defulLayerCount; i++)
+        for (int i = 0; i < thisLattice.defulLayerCount; i++)
         {
-            GameObject thisObject = thislattice.GetDefulLayer(i).layerObject;
+            GameObject thisObject = thisLattice.GetDefulLayer(i).layerObject;
             if (thisObject != null)
             {
                 UI_ItemUI thisItemUI = thisObject.GetComponent<UI_ItemUI>();
@@ -4498,12 +4498,12 @@ public class GameManger : MonoBehaviour
                     // Strength falls with Chebyshev distance from the centre: 3 at the centre, 2
                     // on the first ring and 1 on the outer ring of the 5x5 block. The force is
                     // strength*strength*30, which gives 270, 120 and 30.
-                    int direction = Mathf.Max (Mathf.Abs(aroundLattice.x - thisLattice.x), Mathf.Abs(aroundLattice.y - thisLattice.y));
-                    Vector3 direct2 = new Vector3(aroundLattice.x - thisLattice.x, aroundLattice.y - thisLattice.y, 0);
-                    direction = 3 - direction;
+                    int strength = Mathf.Max (Mathf.Abs(aroundLattice.x - thisLattice.x), Mathf.Abs(aroundLattice.y - thisLattice.y));
+                    Vector3 direction = new Vector3(aroundLattice.x - thisLattice.x, aroundLattice.y - thisLattice.y, 0);
+                    strength = 3 - strength;
                     for (int m = 0; m < aroundLattice.defulLayerCount; m ++)
                     {
-                        aroundLattice.GetDefulLayer(m).layerObject.GetComponent<UI_ItemUI>().AddForce(direct2, direction * direction * 30, direction);
+                        aroundLattice.GetDefulLayer(m).layerObject.GetComponent<UI_ItemUI>().AddForce(direction, strength * strength * 30, strength);
                     }
                 }
             }
@@ -4551,11 +4551,11 @@ public class GameManger : MonoBehaviour
                 AddLattice(addLattices[i]);
             }
         }
-        public Lattice GetLattice(int inex)
+        public Lattice GetLattice(int index)
         {
-            if (inex < lattice.Count)
+            if (index < lattice.Count)
             {
-                return lattice[inex];
+                return lattice[index];
             }
             return null;
         }
@@ -4600,7 +4600,7 @@ public class GameManger : MonoBehaviour
         public List<int> count = new List<int>();
         public List<Lattice> lastInLattice = new List<Lattice>();
 
-        public int getItemSort
+        public int getItemKindCount
         {
             get {
                 return items.Count;
