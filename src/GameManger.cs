@@ -796,14 +796,13 @@ public class GameManger : MonoBehaviour
     void LatticeLoadLevelDataItem(Lattice thisLattice)
     {
         Lattice levelLattice = gameLevel.GetLattice(thisLattice.x, thisLattice.y);
-        Lattice createLattice = thisLattice;
         for (int i = 0; i < levelLattice.defulLayerCount; i++)
         {
             Lattice.LatticeLayer getLayer = levelLattice.GetDefulLayer(i);
             if (getLayer.layerObject != null)
             {
                 Lattice.LatticeLayer addNewLayer = GetLatticeLayer(getLayer.layerObject.GetComponent<Item>(), getLayer.itemSpawnInfo);
-                createLattice.AddDefulLayer(addNewLayer);
+                thisLattice.AddDefulLayer(addNewLayer);
                 addNewLayer.layerObject.transform.localPosition = GetLatticeLocalPosition(thisLattice.x, thisLattice.y, getLayer.itemSpawnInfo.width, getLayer.itemSpawnInfo.high);
             }
         }
@@ -891,7 +890,7 @@ public class GameManger : MonoBehaviour
             // The chance for each target piece to gain count is 10 divided by the number of
             // targets, clamped to the range 0.4 to 1. For example, 5 targets give 1.0 and 20
             // targets give 0.5. 40 targets would give 0.25, which is raised to 0.4.
-            ITNChance = 10.0f / (float)allCanITNItems.Count;
+            ITNChance = 10.0f / allCanITNItems.Count;
             ITNChance = ITNChance > 1.0f ? 1.0f : ITNChance;
             ITNChance = ITNChance < 0.4f ? 0.4f : ITNChance;
         }
@@ -1015,11 +1014,6 @@ public class GameManger : MonoBehaviour
                 SideLatticesInfo checkInfo = curSideLattice[i];
                 Lattice sideLattice = latticeMatrix.GetLattice(checkInfo.thisLattice, checkInfo.direction);
                 UI_ItemUI itemUI = GetFirstFullItemFromLattice(sideLattice);
-                Item sideItem = null;
-                if (itemUI != null)
-                {
-                    sideItem = itemUI.item;
-                }
                 if (IsSameComposeItem(itemUI, sameItem) && !sideLattice.isInPopCompose)
                 {
                     curSideLattice.Add(new SideLatticesInfo(sideLattice, checkInfo.direction));
@@ -1516,7 +1510,7 @@ public class GameManger : MonoBehaviour
                     for (int k = 0; k < thisPopLatticeList.latticeCount; k++)
                     {
                         Lattice thisLattice = thisPopLatticeList.GetLattice(k);
-                        bool isDoSpecialEvent = (thisLattice == specialEventLattice) ? true : false;
+                        bool isDoSpecialEvent = thisLattice == specialEventLattice;
                         if (GetPropsLayerFromLattice (thisLattice) != null)
                         {
                             yield return StartCoroutine(LatticePop(thisLattice, true, thisPopLatticeList.popItem, GamePopType.DefulPop, true, 0, k, isDoSpecialEvent));
@@ -1570,7 +1564,7 @@ public class GameManger : MonoBehaviour
                     for (int k = 0; k < thisPopLatticeList.latticeCount; k++)
                     {
                         Lattice thisLattice = thisPopLatticeList.GetLattice(k);
-                        bool isDoSpecialEvent = (thisLattice == dropingLattice) ? true : false;
+                        bool isDoSpecialEvent = thisLattice == dropingLattice;
                         if (GetPropsLayerFromLattice(thisLattice) != null)
                         {
                             yield return StartCoroutine(LatticePop(thisLattice, true, thisPopLatticeList.popItem, GamePopType.DefulPop, true, 0, k, isDoSpecialEvent));
@@ -1621,7 +1615,7 @@ public class GameManger : MonoBehaviour
                     for (int k = 0; k < thisPopLatticeList.latticeCount; k++)
                     {
                         Lattice thisLattice = thisPopLatticeList.GetLattice(k);
-                        bool isDoSpecialEvent = (thisLattice == spawnDropingLattice) ? true : false;
+                        bool isDoSpecialEvent = thisLattice == spawnDropingLattice;
                         if (GetPropsLayerFromLattice(thisLattice) != null)
                         {
                             yield return StartCoroutine(LatticePop(thisLattice, true, thisPopLatticeList.popItem, GamePopType.DefulPop, true, 0, k, isDoSpecialEvent));
@@ -1764,7 +1758,6 @@ public class GameManger : MonoBehaviour
 
     IEnumerator DoDropItem()
     {
-        int dropNO = 0;
         ClearAllDroping();
         for (int x = 0; x < latticeMatrix.xCount; x ++)
         {
@@ -1817,7 +1810,6 @@ public class GameManger : MonoBehaviour
                     if (!Lattice.IsNull(thisLattice))
                     {
                         bool thisLatticeIsFull = IsFullLattice(thisLattice);
-                        bool isInSpawn = InSpawnLatticeRange(x, y);
                         if (!thisLatticeIsFull)
                         {
                             dropCount[x]++;
@@ -1978,14 +1970,11 @@ public class GameManger : MonoBehaviour
     bool CanTiltDrop(int x, int y)
     {
         Lattice getLattice = latticeMatrix.GetLattice(x, y);
-        Lattice targetLattice = null;
-        int dirX = x;
-        int dirY = y;
-        targetLattice = GetTiltTargetLattice(x, y);
+        Lattice targetLattice = GetTiltTargetLattice(x, y);
         if (!Lattice.IsNull (targetLattice) && !Lattice.IsNull (getLattice))
         {
             bool isFull = IsFullLattice(targetLattice);
-            bool isInSpawn = InSpawnLatticeRange(targetLattice.x, dirY - 1);
+            bool isInSpawn = InSpawnLatticeRange(targetLattice.x, y - 1);
             if (!isFull && !isInSpawn && IsFullLattice(getLattice) && getLattice.GetLastDefulLayer().layerObject.GetComponent<UI_ItemUI>().isDrop)
             {
                 return true;
@@ -3644,7 +3633,6 @@ public class GameManger : MonoBehaviour
     {
         bool canPop = true;
         UI_ItemUI thisItemUI = thisLatticeLayer.layerObject.GetComponent<UI_ItemUI>();
-        Item thisItem = thisItemUI.item;
         if (thisItemUI.itemType == ItemType.DropProps && !thisLattice.isGetDropItemLattice)
         {
             canPop = false;
@@ -3827,7 +3815,6 @@ public class GameManger : MonoBehaviour
                     yield return StartCoroutine(LatticeLayerDie(thisLattice, thisLatticeLayer, isPlayerPop, waitTime, deathNumber, true));
                     for (int i = 0; i < havePropItemLattice.Count; i ++)
                     {
-                        Lattice thisToPopLattice = havePropItemLattice[i];
                         yield return StartCoroutine(LatticePop(havePropItemLattice[i], true, sameItem, GamePopType.SamePop));
                         yield return new WaitForSeconds(0.1f);
                     }
@@ -4000,8 +3987,7 @@ public class GameManger : MonoBehaviour
 
     public Vector3 GetLatticeLocalPosition(int x, int y)
     {
-        Vector3 localPosition = new Vector3(x * itemSize, y * itemSize, 0);
-        return localPosition;
+        return new Vector3(x * itemSize, y * itemSize, 0);
     }
 
     public Vector3 GetLatticeLocalPosition(int x, int y, int width, int height)
