@@ -728,7 +728,7 @@ public class GameManger : MonoBehaviour
                     // Odd cells are white and even cells are light grey.
                     Color setColor = (diagonal % 2 == 1 ? Color.white : new Color(0.8f, 0.8f, 0.8f, 1.0f));
                     thisGround.SetColor(setColor);
-                    groundObject.transform.localPosition = new Vector3(x * 128, y * 128);
+                    groundObject.transform.localPosition = new Vector3(x * itemSize, y * itemSize);
                     thisGround.SetGround(getLattice.isGetDropItemLattice, getLattice.isHide, gameLevel.getGroundSetting);
                     Lattice.LatticeLayer addLayer = new Lattice.LatticeLayer();
                     addLayer.layerObject = thisGround.gameObject;
@@ -1631,7 +1631,7 @@ public class GameManger : MonoBehaviour
                         {
                             Lattice.LatticeLayer newLayer = GetLatticeLayer(thisPopLatticeList.popCompose.composeItem);
                             spawnDropingLattice.AddDefulLayer(newLayer);
-                            newLayer.layerObject.transform.localPosition = new Vector3(spawnDropingLattice.x * 128, spawnDropingLattice.y * 128);
+                            newLayer.layerObject.transform.localPosition = new Vector3(spawnDropingLattice.x * itemSize, spawnDropingLattice.y * itemSize);
                         }
                         onShowGameScoreHUD(thisPopLatticeList.popCompose.score, GetLatticeLocalPosition(spawnDropingLattice));
                     }
@@ -1854,7 +1854,7 @@ public class GameManger : MonoBehaviour
                                             // 256*(dropCount - spawnC). With yCount 9 and
                                             // dropCount 3, spawnC 2 starts at 1408, spawnC 1 at
                                             // 1664, and spawnC 0 at 1920.
-                                            Vector3 spawnObjectPosition = new Vector3(targetPosition.x, (latticeMatrix.yCount * 128) + 128 * (dropCount[x] - spawnC) + (dropCount[x] - spawnC) * 128);
+                                            Vector3 spawnObjectPosition = new Vector3(targetPosition.x, (latticeMatrix.yCount * itemSize) + itemSize * (dropCount[x] - spawnC) + (dropCount[x] - spawnC) * itemSize);
                                             spawnLayer.layerObject.transform.localPosition = spawnObjectPosition;
                                             UI_ItemUI thisItemUI = spawnLayer.layerObject.GetComponent<UI_ItemUI>();
                                             thisItemUI.SetPosition(spawnObjectPosition);
