@@ -196,9 +196,9 @@ public class GameLevel : MonoBehaviour {
     /// <summary>
     /// An index at or past the end gives null.
     /// </summary>
-    public LevelLoadItem GetLoadItem( int inex){
-		if (inex < loadItemCount){
-			return loadItems[inex];
+    public LevelLoadItem GetLoadItem( int index){
+		if (index < loadItemCount){
+			return loadItems[index];
 		}
 		return null;
     }
@@ -218,9 +218,9 @@ public class GameLevel : MonoBehaviour {
 			specialLoadItems.RemoveAt( specialLoadItems.Count - 1);
 		}
 	}
-	public LevelLoadItem GetSpecialLoadItem ( int inex){
-		if (inex < specialLoadItemsCount){
-			return specialLoadItems[inex];
+	public LevelLoadItem GetSpecialLoadItem ( int index){
+		if (index < specialLoadItemsCount){
+			return specialLoadItems[index];
 		}
 		return null;
 	}
@@ -252,9 +252,9 @@ public class GameLevel : MonoBehaviour {
 			levelTarget.RemoveAt(levelTargetCount - 1);
 		}
 	}
-	public LevelTarget GetLevelTarget(int inex){
-		if (inex < levelTargetCount){
-			return levelTarget[inex];
+	public LevelTarget GetLevelTarget(int index){
+		if (index < levelTargetCount){
+			return levelTarget[index];
 		}
 		return null;
 	}
@@ -270,7 +270,7 @@ public class GameLevel : MonoBehaviour {
 		
 		public int targetCount;
 		
-		public void Cope( LevelTarget copyData){
+		public void Copy( LevelTarget copyData){
 			targetType = copyData.targetType;
 			targetItem = copyData.targetItem;
 			targetCount = copyData.targetCount;
@@ -299,9 +299,9 @@ public class GameLevel : MonoBehaviour {
 	/// <summary>
 	/// An out-of-range index on either side gives null, not an exception.
 	/// </summary>
-	public GameLevelRewards GetReward(int inex){
-		if (inex < levelRewards.Length && inex >= 0){
-			return levelRewards[inex];
+	public GameLevelRewards GetReward(int index){
+		if (index < levelRewards.Length && index >= 0){
+			return levelRewards[index];
 		}
 		return null;
 	}
@@ -322,16 +322,16 @@ public class GameLevel : MonoBehaviour {
 		return getStarCount ;
 	}
 	
-	public void SetStar( int starC){
+	public void SetStar( int setStarCount){
 		// Stars are never saved while running in the editor.
 		if (Application.isEditor){
 			return ;
 		}
 		
 		// Only a better result is kept. An equal or lower count changes nothing.
-		if( starC > getStarCount ){
-			PlayerPrefs.SetInt("StarCount:GroupID" + parentGroup.ID + "LevelID" + levelInGroundID , starC );
-			getStarCount = starC;
+		if( setStarCount > getStarCount ){
+			PlayerPrefs.SetInt("StarCount:GroupID" + parentGroup.ID + "LevelID" + levelInGroundID , setStarCount );
+			getStarCount = setStarCount;
 		}
 	}
 	
@@ -373,9 +373,9 @@ public class GameLevel : MonoBehaviour {
 	/// Unlocks the following level. Does nothing on the very last one.
 	/// </summary>
 	public void OpenNextLevel(){
-		GameLevel nextLevel_ = NextLevel();
-		if (nextLevel_ != null){
-			nextLevel_.SetPass();
+		GameLevel nextLevel = NextLevel();
+		if (nextLevel != null){
+			nextLevel.SetPass();
 		}
 	}
 	
@@ -387,7 +387,7 @@ public class GameLevel : MonoBehaviour {
 	public int GetItemCount(Item thisItem, bool dieCount){
 		//获取该关卡中 物体的数量
 		
-		int getCountInt = 0;
+		int itemCount = 0;
 		for (int x= 0; x< lattices.xCount; x++){
 			for (int y = 0; y < lattices.yCount; y++){
 				Lattice getLattice = lattices.GetLattice(x,y);
@@ -402,8 +402,8 @@ public class GameLevel : MonoBehaviour {
 							
 							Item layerItem = getLayer.layerObject.GetComponent<Item>();
 							if (layerItem == thisItem){
-								if (dieCount) {	getCountInt += 1;}
-								else{ getCountInt += getLayer.itemSpawnInfo.itemLevel + 1;}
+								if (dieCount) {	itemCount += 1;}
+								else{ itemCount += getLayer.itemSpawnInfo.itemLevel + 1;}
 							}
 						}
 					}
@@ -411,7 +411,7 @@ public class GameLevel : MonoBehaviour {
 			}
 		}
 		
-		return getCountInt;
+		return itemCount;
 	}
 	
 }

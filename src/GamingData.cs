@@ -47,7 +47,7 @@ public class GamingData
 	/// 初始化数据
 	/// </summary>
 	public GamingData(GameLevel levelData){
-        // Each live target is copied from the level definition by Cope and then its count is reset
+        // Each live target is copied from the level definition by Copy and then its count is reset
         // to 0. From here on, levelTargets[i].targetCount is progress so far, and
         // curGameLevel.GetLevelTarget(i).targetCount stays the required amount. The two are always
         // compared at the same index.
@@ -56,7 +56,7 @@ public class GamingData
         {
             GameLevel.LevelTarget levelTarget = levelData.GetLevelTarget(i);
             levelTargets[i] = new GamingLevelTargets();
-            levelTargets[i].Cope(levelTarget);
+            levelTargets[i].Copy(levelTarget);
             levelTargets[i].targetCount = 0;
         }
 
@@ -151,15 +151,15 @@ public class GamingData
             // minus that one. Example: 50 gold for the current star and 30 gold for that reward
             // gives 20. Otherwise the current star's reward is returned as it is.
             GameLevelRewards rewards = new GameLevelRewards();
-            GameLevelRewards curstarReward = curGameLevel.GetReward(getCurLevelStar - 1);
+            GameLevelRewards curStarReward = curGameLevel.GetReward(getCurLevelStar - 1);
             GameLevelRewards lastStarReward = curGameLevel.GetReward(curGameLevel.starCount - 1);
             if (lastStarReward != null)
             {
-                rewards.diamond = curstarReward.diamond - lastStarReward.diamond;
-                rewards.gold = curstarReward.gold - lastStarReward.gold;
+                rewards.diamond = curStarReward.diamond - lastStarReward.diamond;
+                rewards.gold = curStarReward.gold - lastStarReward.gold;
                 return rewards;
             }else{
-                return curstarReward;
+                return curStarReward;
             }
         }
     }
@@ -318,12 +318,12 @@ public class GamingData
     /// 获取指定的游戏进程中的目标
     /// </summary>
     /// <returns>The game level target.</returns>
-    /// <param name="inex">Inex.</param>
-    public GamingLevelTargets GetGamingLevelTarget(int inex){
+    /// <param name="index">Index.</param>
+    public GamingLevelTargets GetGamingLevelTarget(int index){
         // An index past the end gives null.
-        if (inex < levelTargets.Length)
+        if (index < levelTargets.Length)
         {
-            return levelTargets[inex];
+            return levelTargets[index];
         }
 
         return null;
@@ -333,13 +333,13 @@ public class GamingData
     /// 通过索引获取目标物品数量信息
     /// </summary>
     /// <returns>The target item count.</returns>
-    /// <param name="inex">Inex.</param>
-    public int[] GetTargetItemCount(int inex){
+    /// <param name="index">Index.</param>
+    public int[] GetTargetItemCount(int index){
         // Returns {progress, required}. An index past the end gives {0, 0}.
-        if (inex < levelTargets.Length)
+        if (index < levelTargets.Length)
         {
-            GameLevel.LevelTarget gamingItem = levelTargets[inex];
-            return new int[]{ gamingItem.targetCount , curGameLevel.GetLevelTarget(inex).targetCount};
+            GameLevel.LevelTarget gamingTarget = levelTargets[index];
+            return new int[]{ gamingTarget.targetCount , curGameLevel.GetLevelTarget(index).targetCount};
         }
 
         return new int[2];
@@ -348,15 +348,15 @@ public class GamingData
     /// 获取目标物品数量字符串
     /// </summary>
     /// <returns>The target item string.</returns>
-    /// <param name="inex">Inex.</param>
-    public string GetTargetItemString(int inex)
+    /// <param name="index">Index.</param>
+    public string GetTargetItemString(int index)
     {
-        if (inex < levelTargets.Length)
+        if (index < levelTargets.Length)
         {
-            GameLevel.LevelTarget gamingItem = levelTargets[inex];
+            GameLevel.LevelTarget gamingTarget = levelTargets[index];
             // Example: 3 collected out of 10 gives "3/10". An index past the end gives an empty
             // string.
-            return gamingItem.targetCount + "/" + curGameLevel.GetLevelTarget(inex).targetCount;
+            return gamingTarget.targetCount + "/" + curGameLevel.GetLevelTarget(index).targetCount;
         }
         return string.Empty;
   
@@ -365,13 +365,13 @@ public class GamingData
     /// <summary>
     /// 获取collection是否已经是足够的
     /// </summary>
-    /// <param name="inex">Inex.</param>
-    public bool GetTargetItemCompose(int inex)
+    /// <param name="index">Index.</param>
+    public bool GetTargetItemCompose(int index)
     {
-        if (inex < levelTargets.Length)
+        if (index < levelTargets.Length)
         {
-            GameLevel.LevelTarget gamingItem = levelTargets[inex];
-            if(gamingItem.targetCount >= curGameLevel.GetLevelTarget(inex).targetCount){
+            GameLevel.LevelTarget gamingTarget = levelTargets[index];
+            if(gamingTarget.targetCount >= curGameLevel.GetLevelTarget(index).targetCount){
                 return true;
             }
         }
@@ -383,13 +383,13 @@ public class GamingData
     /// 获取目标物品的默认贴图
     /// </summary>
     /// <returns>The target item texture.</returns>
-    /// <param name="inex">Inex.</param>
-    public Texture2D GetTargetItemTexture(int inex)
+    /// <param name="index">Index.</param>
+    public Texture2D GetTargetItemTexture(int index)
     {
-        if (inex < levelTargets.Length)
+        if (index < levelTargets.Length)
         {
-            GameLevel.LevelTarget gamingItem = levelTargets[inex];
-            return gamingItem.targetItem.GetUIShowTexture();
+            GameLevel.LevelTarget gamingTarget = levelTargets[index];
+            return gamingTarget.targetItem.GetUIShowTexture();
         }
 
         return null;

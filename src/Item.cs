@@ -149,7 +149,7 @@ public class Item : MonoBehaviour
         public int count;
         #region 彩色交换
         //交换颜色
-        public void SwichLevel()
+        public void SwitchLevel()
         {
             if(item == null)
             {
@@ -419,11 +419,11 @@ public class Item : MonoBehaviour
     /// <summary>
     /// An index past the end gives null, but a negative index throws.
     /// </summary>
-    public Texture2D GetItemLevelTexture(int inex)
+    public Texture2D GetItemLevelTexture(int index)
     {
-        if(inex < itemLevelCount)
+        if(index < itemLevelCount)
         {
-            return itemLevelData[inex].itemTexuture;
+            return itemLevelData[index].itemTexuture;
         }
         return null;
     }
@@ -444,11 +444,11 @@ public class Item : MonoBehaviour
     /// <summary>
     /// 获取物体数据
     /// </summary>
-    public ItemLevelData GetItemLevelData(int inex)
+    public ItemLevelData GetItemLevelData(int index)
     {
-        if (inex < itemLevelCount)
+        if (index < itemLevelCount)
         {
-            return itemLevelData[inex];
+            return itemLevelData[index];
         }
         return null;
     }
@@ -568,10 +568,10 @@ public class Item : MonoBehaviour
     }
 
     /// <summary>
-    /// The same cycle as SwichLevel, without state: with 3 levels, 0 gives 1 and 2 gives 0; a null
+    /// The same cycle as SwitchLevel, without state: with 3 levels, 0 gives 1 and 2 gives 0; a null
     /// item, no levels or a single level always gives 0.
     /// </summary>
-    public static int GetSwtichItemLevel(Item thisItem, int curLevel)
+    public static int GetSwitchItemLevel(Item thisItem, int curLevel)
     {
         int itemLevel = 0;
         if(thisItem == null)

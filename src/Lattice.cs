@@ -97,17 +97,17 @@ public class Lattice
 
     #region 默认层
 
-    public bool Contains(LatticeLayer conLayer)
+    public bool Contains(LatticeLayer thisLayer)
     {
-        return defulLayer.Contains(conLayer);
+        return defulLayer.Contains(thisLayer);
     }
 
-    public LatticeLayer GetDefulLayer(int inex)
+    public LatticeLayer GetDefulLayer(int index)
     {
         // An index past the end gives null, but a negative index throws.
-        if(inex < defulLayer.Count)
+        if(index < defulLayer.Count)
         {
-            return defulLayer[inex];
+            return defulLayer[index];
         }
         return null;
     }

@@ -28,10 +28,10 @@ public class LinePopSetting : MonoBehaviour {
 		}
 	}
 	
-	public LineSettingInfo GetSettingInfo( int inex){
+	public LineSettingInfo GetSettingInfo( int index){
 		// An index at or past the end gives null.
-		if (inex < settingCount){
-			return lineSettings[inex];
+		if (index < settingCount){
+			return lineSettings[index];
 		}
 		return null;
 	}

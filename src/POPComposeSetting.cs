@@ -25,9 +25,9 @@ public class POPComposeSetting : MonoBehaviour {
 	/// <summary>
 	/// An index at or past the end gives null.
 	/// </summary>
-	public POPCompose GetPopCompose(int inex){
-		if (inex < popComposes.Count){
-			return popComposes[inex];
+	public POPCompose GetPopCompose(int index){
+		if (index < popComposes.Count){
+			return popComposes[index];
 		}
 		return null;
 	}

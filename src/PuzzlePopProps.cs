@@ -29,9 +29,9 @@ public class PuzzlePopProps : MonoBehaviour {
 	}
 	
 	
-	public PropsData GetProp( int inex){
-		if (inex < propCount){
-			return props[inex];
+	public PropsData GetProp( int index){
+		if (index < propCount){
+			return props[index];
 		}
 		return null;
 	}
