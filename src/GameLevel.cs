@@ -280,14 +280,14 @@ public class GameLevel : MonoBehaviour {
     #endregion
 	
 	[HideInInspector]
-	public GameLevel.HideMapSetting hideMapSetting = new GameLevel.HideMapSetting();
+	public HideMapSetting hideMapSetting = new HideMapSetting();
 	[System.Serializable]
 	public class HideMapSetting{
 		public Item needItem;
 		public int needCount;
 	}
 	[HideInInspector]
-	public GameLevel.ItemITNSetting itemITNSetting = new GameLevel.ItemITNSetting();
+	public ItemITNSetting itemITNSetting = new ItemITNSetting();
 	[System.Serializable]
 	public class ItemITNSetting{
 		public Item targetItem ;
@@ -421,7 +421,7 @@ public class GameLevel : MonoBehaviour {
 
 
 [System.Serializable]
-public class GameLevelRewards: object{
+public class GameLevelRewards{
 
 	
 	public int gold;

@@ -455,8 +455,7 @@ public class GamingData
         List<GameLevel.LevelLoadItem> allLoadItem = GetAllCanLoadItemInfo(designationItemType, itemType, spawnType);
         if (allLoadItem.Count > 0){
             int randomIndex = UnityEngine.Random.Range(0, allLoadItem.Count);
-            GameLevel.LevelLoadItem loadItem = allLoadItem[randomIndex];
-            return loadItem;
+            return allLoadItem[randomIndex];
         }
         return null;
 

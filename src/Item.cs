@@ -188,7 +188,7 @@ public class Item : MonoBehaviour
             // doEventItem is not copied, so the new event has none until it is set.
             return new SpecialEventSetting()
             {
-                eventType = this.eventType,
+                eventType = eventType,
                 item = item,
                 itemLevel = itemLevel,
                 count = count
@@ -518,7 +518,7 @@ public class Item : MonoBehaviour
         {
             if (thisItem == GetExpandPopComposeItem(i))
             {
-                isFit = true; ;
+                isFit = true;
                 break;
             }
         }

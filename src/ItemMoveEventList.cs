@@ -21,8 +21,7 @@ public class ItemMoveEventList : MonoBehaviour
     public static ItemMoveEventList GetMoveEventList()
     {
         GameObject newObj = new GameObject();
-        ItemMoveEventList moveEventList = newObj.AddComponent<ItemMoveEventList>();
-        return moveEventList;
+        return newObj.AddComponent<ItemMoveEventList>();
     }
     
     // Use this for initialization
