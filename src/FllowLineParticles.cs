@@ -63,8 +63,8 @@ public class FllowLineParticles : MonoBehaviour
                         // At 60 fps value grows by about 0.033 per frame.
                         moveNote.value += Time.deltaTime * 2f;
                         moveNote.value = moveNote.value > 1f ? 1f : moveNote.value;
-                        Vector3 value = iTween.PointOnPath(moveNote.path, moveNote.value);
-                        moveNote.note.transform.position = value;
+                        Vector3 pathPosition = iTween.PointOnPath(moveNote.path, moveNote.value);
+                        moveNote.note.transform.position = pathPosition;
                     }
                 }
                 // A group stays in the update list until its notes are gone and waitTime has

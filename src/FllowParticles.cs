@@ -61,8 +61,8 @@ public class FllowParticles : MonoBehaviour
                         // its length.
                         moveNote.value += Time.deltaTime;
                         moveNote.value = moveNote.value > 1f ? 1f : moveNote.value;
-                        Vector3 value = iTween.PointOnPath(moveNote.path, moveNote.value);
-                        moveNote.note.transform.position = value;
+                        Vector3 pathPosition = iTween.PointOnPath(moveNote.path, moveNote.value);
+                        moveNote.note.transform.position = pathPosition;
                     }
                 }
                 if (showFllowParticle.moveNotes.Count <= 0)

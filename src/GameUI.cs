@@ -37,7 +37,7 @@ public class GameUI: MonoBehaviour
 	{
 		AudionManger.inter.Play("05 - Day Trip - Loop",true);
 
-		pauseButton.onClick += paushButton_OnClick;
+		pauseButton.onClick += pauseButton_OnClick;
 
 		// With no level loaded the rest of setup is skipped; Update makes the same check, so the
 		// HUD stays idle.
@@ -83,14 +83,14 @@ public class GameUI: MonoBehaviour
 			
 				for( int i = 0; i < GameManger.gamingData.targetCount;i++ )
 				{
-					GameObject targetGameObjcet = NGUITools.AddChild ( targetItemUIGrid.gameObject , assetTargetItemUI.gameObject );
-					targetItemUI[i] = targetGameObjcet.GetComponent< UI_GameUI_TargetItemUI >();
+					GameObject targetGameObject = NGUITools.AddChild ( targetItemUIGrid.gameObject , assetTargetItemUI.gameObject );
+					targetItemUI[i] = targetGameObject.GetComponent< UI_GameUI_TargetItemUI >();
 
 					targetItemUI[i].SetTargetIcon ( GameManger.gamingData.GetTargetItemTexture( i ) );
 					targetItemUI[i].SetLabel ( GameManger.gamingData.GetTargetItemString( i ) );
 					// Each target keeps a handle to its own icon, so the icon's position can be
 					// found from that target.
-					GameManger.gamingData.GetGamingLevelTarget(i).uiTransform = targetGameObjcet.transform;
+					GameManger.gamingData.GetGamingLevelTarget(i).uiTransform = targetGameObject.transform;
 
 				}
 				targetItemUIGrid.Reposition();
@@ -118,8 +118,8 @@ public class GameUI: MonoBehaviour
 			// not yet shown.
 			if(hideMapNeedItemUI == null && !GameManger.inter.isShowHideMap)
 			{
-				GameObject targetGameObjcet = NGUITools.AddChild ( gameObject , assetTargetItemUI.gameObject );
-				hideMapNeedItemUI = targetGameObjcet.GetComponent< UI_GameUI_TargetItemUI >();
+				GameObject targetGameObject = NGUITools.AddChild ( gameObject , assetTargetItemUI.gameObject );
+				hideMapNeedItemUI = targetGameObject.GetComponent< UI_GameUI_TargetItemUI >();
 				hideMapNeedItemUI.SetTargetIcon ( GameManger.getGameLevel.hideMapSetting.needItem.GetUIShowTexture() );
 				GameManger.gamingData.hideMapeTargetUIPos = hideMapNeedItemUI.transform;
 			}
@@ -165,13 +165,13 @@ public class GameUI: MonoBehaviour
 				// its only reader.
 				for( int i = 0; i < targetItemUI.Length;i++ )
 				{
-					UI_GameUI_TargetItemUI tempTaget = targetItemUI[i];
-					if( tempTaget != null)
+					UI_GameUI_TargetItemUI targetUI = targetItemUI[i];
+					if( targetUI != null)
 					{
-						tempTaget.SetLabel ( GameManger.gamingData.GetTargetItemString( i ) );
-						if( GameManger.gamingData.GetTargetItemCompose( i ) && ! tempTaget.isShowCompose)
+						targetUI.SetLabel ( GameManger.gamingData.GetTargetItemString( i ) );
+						if( GameManger.gamingData.GetTargetItemCompose( i ) && ! targetUI.isShowCompose)
 						{
-							tempTaget.TargetCompose();
+							targetUI.TargetCompose();
 						}
 
 					}
@@ -181,8 +181,8 @@ public class GameUI: MonoBehaviour
 		case GameLevelPassType.PopItemTotal:
 			{
 				string str = GameManger.gamingData.getCurItemTotal + "/"+GameManger.gamingData.getNeedItemTotal;
-				float velue = GameManger.gamingData.getCurItemTotal*1f / GameManger.gamingData.getNeedItemTotal; 
-				popItemTotalUI.SetTotalValue(str,velue);
+				float barValue = GameManger.gamingData.getCurItemTotal*1f / GameManger.gamingData.getNeedItemTotal; 
+				popItemTotalUI.SetTotalValue(str,barValue);
 			}
 			break;
 		}
@@ -255,8 +255,8 @@ public class GameUI: MonoBehaviour
 	}
 
 	bool isShowHideMap = false;
-	float Ti;
-	void paushButton_OnClick(GameObject go)
+	float showHideMapTime;
+	void pauseButton_OnClick(GameObject go)
 	{
 		// The pause button works only during play, so it cannot interrupt other game states.
 		if(GameManger.inter.gameStatus == GameStatus.Gaming)
@@ -272,7 +272,7 @@ public class GameUI: MonoBehaviour
 		{
 		case GameStatus.ShowHideLattice:
 			isShowHideMap = true;
-			Ti = Time.time;
+			showHideMapTime = Time.time;
 			break;
 		case GameStatus.DropItem:
 			// The hidden-map icon hides once items drop, and only if the map has been revealed.

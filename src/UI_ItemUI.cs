@@ -376,9 +376,9 @@ public class UI_ItemUI : MonoBehaviour {
 	public void SetDepth(int depth){
 		uiTexture.depth = depth;
 	}
-	public void SetTextureSize(int width,int hight){
+	public void SetTextureSize(int width,int height){
 		uiTexture.width = width;
-		uiTexture.height = hight;
+		uiTexture.height = height;
 	}
 
 	public void SetPos(float x,float y){
@@ -420,32 +420,32 @@ public class UI_ItemUI : MonoBehaviour {
 	}
 
 	#region 设置方块游戏状态
-	public void SetGamingType(ItemGaingType gamingTypes,float waitTime){
-		SetGamingType(gamingTypes,waitTime,0);
+	public void SetGamingType(ItemGaingType gamingType,float waitTime){
+		SetGamingType(gamingType,waitTime,0);
 	}
-	public void SetGamingType(ItemGaingType gamingTypes,float waitTime,int deathNO){
-		SetGamingType(gamingTypes,waitTime,deathNO,ItemDeathType.PlayerToDeath);
+	public void SetGamingType(ItemGaingType gamingType,float waitTime,int deathNO){
+		SetGamingType(gamingType,waitTime,deathNO,ItemDeathType.PlayerToDeath);
 	}
 	/// <summary>
 	/// itemDeathType takes effect at once, but the state itself changes only after waitTime.
 	/// </summary>
-	public void SetGamingType(ItemGaingType gamingTypes,float waitTime,int deathNO,ItemDeathType deathTypes){
-		setGamingTypeInfo = new SetGamingTypeInfo(gamingTypes,waitTime,deathNO);
-		itemDeathType = deathTypes;
-		StartCoroutine(DoSetGamingType(gamingTypes,waitTime));
+	public void SetGamingType(ItemGaingType gamingType,float waitTime,int deathNO,ItemDeathType deathType){
+		setGamingTypeInfo = new SetGamingTypeInfo(gamingType,waitTime,deathNO);
+		itemDeathType = deathType;
+		StartCoroutine(DoSetGamingType(gamingType,waitTime));
 	}
-	IEnumerator DoSetGamingType(ItemGaingType gamingTypes,float waitTime){
+	IEnumerator DoSetGamingType(ItemGaingType gamingType,float waitTime){
 		yield return new WaitForSeconds(waitTime);
-		SetGamingType(gamingTypes);
+		SetGamingType(gamingType);
 	}
 
-	public void SetGamingType(ItemGaingType gamingTypes){
+	public void SetGamingType(ItemGaingType gamingType){
 		// Listeners are told only about real changes, and they hear about them before the field is
 		// updated.
-		if (gamingTypes != itemGamingType && onItemGamingTypeChange != null) {
-			onItemGamingTypeChange(gamingTypes);
+		if (gamingType != itemGamingType && onItemGamingTypeChange != null) {
+			onItemGamingTypeChange(gamingType);
 		}
-		itemGamingType = gamingTypes;
+		itemGamingType = gamingType;
 	}
 	#endregion
 
@@ -797,9 +797,9 @@ public class UI_ItemUI : MonoBehaviour {
 					// get sound are then played.
 					if (Vector3.Distance(transform.localPosition,deathMoveInfo.path[deathMoveInfo.path.Length-1]) < 10f) {
 						SetGamingType(ItemGaingType.IsDeathOver);
-						UI_GameUI_TargetItemUI tempDeath = toDeathTransform.GetComponent<UI_GameUI_TargetItemUI>();
-						if (tempDeath != null) {
-							tempDeath.Show();
+						UI_GameUI_TargetItemUI targetItemUI = toDeathTransform.GetComponent<UI_GameUI_TargetItemUI>();
+						if (targetItemUI != null) {
+							targetItemUI.Show();
 						}
 						AudionManger.inter.Play(item.soundSetting.getSound, false, true);
 					}

@@ -41,11 +41,11 @@ public class UI_LineLatticesUI : MonoBehaviour {
 		}
 	}
 
-	public void DrawLine(List<Lattice> lineNotes){
-		if (lineNotes.Count > 1) {
+	public void DrawLine(List<Lattice> lineLattices){
+		if (lineLattices.Count > 1) {
 
 			// Segment i joins tiles i-1 and i; index 0 of the pool is never used by this loop.
-			for(int i = 1;i < lineNotes.Count;i++){
+			for(int i = 1;i < lineLattices.Count;i++){
 				UISprite obj = null;
 				if(i < lines.Count){
 					obj = lines[i];
@@ -61,8 +61,8 @@ public class UI_LineLatticesUI : MonoBehaviour {
 					Lattice latticeStart = GameManger.inter.getLineLattices[i-1];
 					Lattice latticeEnd = GameManger.inter.getLineLattices[i];
 					// Midpoint of the two tiles: (start - end)*0.5 + end.
-					Vector3 deltaPos = (GameManger.inter.GetLatticeLocalPosition(latticeStart) - GameManger.inter.GetLatticeLocalPosition(latticeEnd)) * 0.5f + GameManger.inter.GetLatticeLocalPosition(latticeEnd);
-					obj.transform.localPosition = deltaPos;
+					Vector3 midPosition = (GameManger.inter.GetLatticeLocalPosition(latticeStart) - GameManger.inter.GetLatticeLocalPosition(latticeEnd)) * 0.5f + GameManger.inter.GetLatticeLocalPosition(latticeEnd);
+					obj.transform.localPosition = midPosition;
 					obj.width = 128;
 					obj.height = 80;
 					// Horizontal and vertical links use 128 wide; diagonals use 200 and a ±45
@@ -99,8 +99,8 @@ public class UI_LineLatticesUI : MonoBehaviour {
 			}
 			
 			// Segments beyond the current path are hidden but kept for reuse.
-			if(lineNotes.Count < lines.Count){
-				HideLine(lineNotes.Count);
+			if(lineLattices.Count < lines.Count){
+				HideLine(lineLattices.Count);
 			}
 		}else{
 			// With fewer than two tiles there is nothing to join, so every segment is hidden.

@@ -146,12 +146,12 @@ public class UI_PopPropUI : MonoBehaviour {
         // second prop being picked mid-selection.
         if (GameManger.inter.getGameStatus == GameStatus.Gaming)
         {
-            UI_PopPropObjectUI propObjectUI = go.GetComponent<UI_PopPropObjectUI>();
-            if (propObjectUI.count > 0)
+            UI_PopPropObjectUI clickedPropUI = go.GetComponent<UI_PopPropObjectUI>();
+            if (clickedPropUI.count > 0)
             {
                 GameManger.inter.SetGameStatus(GameStatus.ChooseUseProps);
-                curSelectUI = propObjectUI;
-                currentPropsData = propObjectUI.getPropData;
+                curSelectUI = clickedPropUI;
+                currentPropsData = clickedPropUI.getPropData;
                 selectUI.gameObject.SetActive(true);
                 selectIcon.SetActive(true);
                 OnLatticeClick(GameManger.inter.GetRandomDefulLattice());
@@ -164,7 +164,7 @@ public class UI_PopPropUI : MonoBehaviour {
             }
             else
             { }
-            propObjectUI.ShowUI();
+            clickedPropUI.ShowUI();
         }
  
     }
