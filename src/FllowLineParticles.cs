@@ -108,7 +108,6 @@ public class FllowLineParticles : MonoBehaviour
         // right 为法线 保证 forward 垂直于 right
         Vector3.OrthoNormalize(ref forward, ref right);
 
-        float distance = Vector3.Distance(moveNote.pointPosition, moveNote.targetPosition);
         Vector3 startPos = spawnPosition;
         Vector3 endPos = moveNote.targetPosition;
         // A two-point path, so PointOnPath moves the note along a straight line from spawn to

@@ -11,12 +11,7 @@ public class ParticleStopPlay : MonoBehaviour {
 	// Use this for initialization
 	void Awake ()
     {
-        ParticleSystem p = GetComponent<ParticleSystem>();
-        if (p != null)
-        {
-            particle = p;
-            
-        }
+        particle = GetComponent<ParticleSystem>();
 	}
 	
     void Start()

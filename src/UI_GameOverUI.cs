@@ -49,13 +49,13 @@ public class UI_GameOverUI : MonoBehaviour {
         isShow = false;
         if (isShow)
         {
-            this.transform.localPosition = showPosition;
+            transform.localPosition = showPosition;
             background.SetActive(true);
             isShow = false;
         }
         else
         {
-            this.transform.localPosition = hidePosition;
+            transform.localPosition = hidePosition;
             background.SetActive(false);
             isShow = true;
         }
@@ -75,13 +75,13 @@ public class UI_GameOverUI : MonoBehaviour {
     {
         energyCountLabel.text = PlayerDataManger.inter.energy.ToString();
         // 5 or more shows Full, as on the level map.
-        if (PlayerDataManger.inter.energy >= 5)
+        if (PlayerDataManger.inter.energy >= PlayerDataManger.maxEnergy)
         {
             energyLabel.text = "Full";
         }
         else
         {
-            energyLabel.text = Jun_GameTool.TimeString(1800 - TimeManger.inter.getLastEnergyTimeSpace);
+            energyLabel.text = Jun_GameTool.TimeString(TimeManger.energyTime - TimeManger.inter.getLastEnergyTimeSpace);
         }
 
     }
@@ -221,12 +221,12 @@ public class UI_GameOverUI : MonoBehaviour {
     }
 
     /// <summary>
-    /// Called when a tween finishes, presumably; the panel is deactivated only if it was hidden
+    /// Called when the panel's slide tween finishes; the panel is deactivated only if it was hidden
     /// meanwhile.
     /// </summary>
     public void OnUIFishing() {
         if (!isShow) {
-            this.gameObject.SetActive(false);
+            gameObject.SetActive(false);
         }
     }
 }

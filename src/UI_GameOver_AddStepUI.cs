@@ -153,7 +153,7 @@ public class UI_GameOver_AddStepUI : MonoBehaviour {
     {
         if (!isShow)
         {
-            this.gameObject.SetActive(false);
+            gameObject.SetActive(false);
         }
     }
 }

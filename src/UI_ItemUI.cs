@@ -495,7 +495,7 @@ public class UI_ItemUI : MonoBehaviour {
 		MoveNewPosition();
 		// This stops every coroutine on this component, including any delayed SetGamingType that
 		// is still waiting.
-		base.StopAllCoroutines();
+		StopAllCoroutines();
 	}
 	void MoveNewPosition(){
 		// A segment needs a start point and an end point, so a queue with fewer than two points is
@@ -762,17 +762,13 @@ public class UI_ItemUI : MonoBehaviour {
 				addObj.transform.position = transform.position;
 				addObj.GetComponent<ItemEffect>().Play();
 				if (_itemType == ItemType.PopProps) {
-					Lattice tempLattice = GameManger.inter.GetLatticeFromPosition(transform.localPosition.x,transform.localPosition.y);
 					// The line effect is scaled to the board's column count plus 4. Vertical lines
 					// use the row count and are turned by 90 degrees.
 					if (_popPropsType == PopPropsType.HorizontalPop) {
-						LatticeMatrix.LatticeMatrixLength ymx = GameManger.inter.GetMatrixWidth(tempLattice.y);
 						addObj.GetComponent<VerticalAndHorizontalParticle>().scale = GameManger.inter.getLatticeMatrix.xCount+4;
 						addObj.GetComponent<ItemEffect>().Play(effectSize);
 					}
 					if (_popPropsType == PopPropsType.VerticalPop) {
-						LatticeMatrix.LatticeMatrixLength xmx = GameManger.inter.GetMatrixHeight(tempLattice.x);
-						int length = xmx.length;
 						addObj.GetComponent<VerticalAndHorizontalParticle>().scale = GameManger.inter.getLatticeMatrix.yCount+4;
 						addObj.transform.localEulerAngles = new Vector3(0f,0f,90f);
 						addObj.GetComponent<ItemEffect>().Play(effectSize);

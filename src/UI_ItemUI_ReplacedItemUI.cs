@@ -22,7 +22,7 @@ public class UI_ItemUI_ReplacedItemUI : MonoBehaviour {
 		hideTweenPosition.Add (itemNote);
 		itemNote.gameObject.SetActive (false);
 
-		GameManger.inter.onReplacedItems += new GameManger.OnReplacedItems(OnReplacedItem);
+		GameManger.inter.onReplacedItems += OnReplacedItem;
 
 		// The panel starts hidden at the off-screen position.
 		itemsRoot.from = showPosition;
@@ -88,7 +88,7 @@ public class UI_ItemUI_ReplacedItemUI : MonoBehaviour {
 			tween.from = Vector3.zero;
 			// The tile's world position is converted into the notes' parent space so the tween's
 			// local target matches it.
-			tween.to = itemNote.transform.parent.transform.InverseTransformPoint(worldPos);
+			tween.to = itemNote.transform.parent.InverseTransformPoint(worldPos);
 			tween.ResetToPlay();
 			tween.GetComponent<TweenScale>().ResetToPlay();
 			tween.GetComponent<UITexture>().mainTexture = replaceItem.GetUIShowTexture();

@@ -24,9 +24,9 @@ public class UI_LevelPassUI : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		closeButton.onClick += new UIEventListener.VoidDelegate(closeButton_OnClick);
-		restartButton.onClick += new UIEventListener.VoidDelegate(restartButton_OnClick);
-		nextButton.onClick += new UIEventListener.VoidDelegate(nextButton_OnClick);
+		closeButton.onClick += closeButton_OnClick;
+		restartButton.onClick += restartButton_OnClick;
+		nextButton.onClick += nextButton_OnClick;
 		Hide ();
 		// The tween is fetched after Hide, which already reads it, so the inspector reference is
 		// needed at that point.

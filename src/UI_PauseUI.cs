@@ -37,12 +37,12 @@ public class UI_PauseUI : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		homeButton.onClick += new UIEventListener.VoidDelegate(homeButton_OnClick);
-		playButton.onClick += new UIEventListener.VoidDelegate(playButton_OnClick);
-		restartButton.onClick += new UIEventListener.VoidDelegate(restartButton_OnClick);
-		musiceButton.onClick += new UIEventListener.VoidDelegate(musiceButton_OnClick);
-		soundButton.onClick += new UIEventListener.VoidDelegate(soundButton_OnClick);
-		facebookButton.onClick += new UIEventListener.VoidDelegate (facebookButton_OnClick);
+		homeButton.onClick += homeButton_OnClick;
+		playButton.onClick += playButton_OnClick;
+		restartButton.onClick += restartButton_OnClick;
+		musiceButton.onClick += musiceButton_OnClick;
+		soundButton.onClick += soundButton_OnClick;
+		facebookButton.onClick += facebookButton_OnClick;
 		// Hides itself at start; Show must be called to open it.
 		Hide ();
 

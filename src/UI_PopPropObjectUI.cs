@@ -22,7 +22,7 @@ public class UI_PopPropObjectUI : MonoBehaviour {
 		propsData = setData;
 		propIcon.mainTexture = propsData.propsIcon;
 		// Each call adds another click handler, so SetData is meant to run once per slot.
-		addButton.onClick += new UIEventListener.VoidDelegate (AddButton_OnClick);
+		addButton.onClick += AddButton_OnClick;
 		ShowUI ();
 	}
 

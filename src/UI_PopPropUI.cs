@@ -162,8 +162,6 @@ public class UI_PopPropUI : MonoBehaviour {
                 propsObjectUI.ResetToPlay();
                 type = UI_PopPropUIType.HideProps;
             }
-            else
-            { }
             clickedPropUI.ShowUI();
         }
  
