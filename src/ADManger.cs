@@ -18,9 +18,9 @@ public class ADManger : MonoBehaviour
 
     private static DateTime showDate = new DateTime(2014, 8, 18);
 
-    private bool IsInterstisialsAdReady = false;
+    private bool isInterstitialAdReady = false;
 
-    private GoogleMobileAdBanner banner1;
+    private GoogleMobileAdBanner banner;
 
     private static ADManger _inter;
 
@@ -33,16 +33,16 @@ public class ADManger : MonoBehaviour
     {
         get
         {
-            if (null == inter.banner1)
+            if (null == inter.banner)
             {
                 return 0;
             }
-            if (!inter.banner1.IsOnScreen)
+            if (!inter.banner.IsOnScreen)
             {
                 return 0;
             }
             // Multiplying before dividing keeps the integer result from truncating to 0 early.
-            int height = (inter.banner1.height * 1920) / Screen.height;
+            int height = (inter.banner.height * 1920) / Screen.height;
 
             return height;
         }
@@ -80,7 +80,7 @@ public class ADManger : MonoBehaviour
     }
     /// <summary>
     /// Does nothing before showDate or while offline. No banner is created then, and the static
-    /// Show and Hide find banner1 null and do nothing.
+    /// Show and Hide find banner null and do nothing.
     /// </summary>
     public void Init()
     {
@@ -101,21 +101,21 @@ public class ADManger : MonoBehaviour
         GoogleMobileAd.SetInterstisialsUnitID(androidInterstitial, iosInterstitial, string.Empty);
 
         GoogleMobileAd.AddTestDevice("YOUR_TEST_DEVICE_ID");
-        GoogleMobileAd.controller.OnInterstitialLoaded += OnInterstisialsLoaded;
-        GoogleMobileAd.controller.OnInterstitialOpened += OnInterstisialsOpen;
+        GoogleMobileAd.controller.OnInterstitialLoaded += OnInterstitialLoaded;
+        GoogleMobileAd.controller.OnInterstitialOpened += OnInterstitialOpened;
         GoogleMobileAd.controller.OnInterstitialClosed += OnInterstitialClosed;
 
-        banner1 = GoogleMobileAd.CreateAdBanner(TextAnchor.LowerCenter, GADBannerSize.BANNER);
+        banner = GoogleMobileAd.CreateAdBanner(TextAnchor.LowerCenter, GADBannerSize.BANNER);
 
         GoogleMobileAd.LoadInterstitialAd();
 
         // Every platform other than Android uses the iOS game ID.
-        string unityAdsid = unityAdsIosID;
+        string unityAdsID = unityAdsIosID;
         if (Application.platform == RuntimePlatform.Android)
         {
-            unityAdsid = unityAdsAndroidID;
+            unityAdsID = unityAdsAndroidID;
         }
-        Advertisement.Initialize(unityAdsid, true);
+        Advertisement.Initialize(unityAdsID, true);
     }
 
     /// <summary>
@@ -124,7 +124,7 @@ public class ADManger : MonoBehaviour
     /// </summary>
     void OnLevelWasLoaded()
     {
-        if (null == banner1)
+        if (null == banner)
         {
             Init();
         }
@@ -156,7 +156,7 @@ public class ADManger : MonoBehaviour
     public static void ShowInterstitial()
     {
         // Nothing is shown until Init has loaded an interstitial, so not before the show date.
-        if (!inter.IsInterstisialsAdReady)
+        if (!inter.isInterstitialAdReady)
         {
             return;
         }
@@ -204,28 +204,28 @@ public class ADManger : MonoBehaviour
 
     public static void Hide()
     {
-        if (null != inter.banner1)
+        if (null != inter.banner)
         {
-            inter.banner1.Hide();
+            inter.banner.Hide();
         }
     }
 
     public static void Show()
     {
-        if (null != inter.banner1)
+        if (null != inter.banner)
         {
-            inter.banner1.Show();
+            inter.banner.Show();
         }
     }
 
-    void OnInterstisialsLoaded()
+    void OnInterstitialLoaded()
     {
-        IsInterstisialsAdReady = true;
+        isInterstitialAdReady = true;
     }
 
-    void OnInterstisialsOpen()
+    void OnInterstitialOpened()
     {
-        IsInterstisialsAdReady = false;
+        isInterstitialAdReady = false;
     }
 
     void OnInterstitialClosed()

@@ -78,7 +78,7 @@ public class UI_FriendsUI : MonoBehaviour
 
 	void ShowUI()
 	{
-		ShowInvitabFrinds();
+		ShowInvitableFriends();
 	}
 
 
@@ -98,7 +98,7 @@ public class UI_FriendsUI : MonoBehaviour
 		}
 	}
 
-	void ShowInvitabFrinds()
+	void ShowInvitableFriends()
 	{
 		HideAllFriendUI();
 		if(FacebookManger.IsInvitabFrindsInfoLoaded)
@@ -115,12 +115,12 @@ public class UI_FriendsUI : MonoBehaviour
 	}
 
 
-	void ShowFriendsUI( List< FB_UserInfo > userInfos , bool isInvitabFrind )
+	void ShowFriendsUI( List< FB_UserInfo > userInfos , bool isInvitableFriend )
 	{
 		for(int i=0;i<userInfos.Count;i++)
 		{
 			UI_FriendsUI_FriendObjectUI friend = GetFriendObjectUI();
-			friend.SetUser( userInfos[i],isInvitabFrind);
+			friend.SetUser( userInfos[i],isInvitableFriend);
 			// Clearing first keeps pooled rows from adding a second handler each time they are
 			// reused.
 			friend.inviteButton.onClick = null;
@@ -133,9 +133,9 @@ public class UI_FriendsUI : MonoBehaviour
 	{
 		// go is the row's button object, so this lookup expects the row component on that same
 		// object.
-		UI_FriendsUI_FriendObjectUI temp = go.GetComponent< UI_FriendsUI_FriendObjectUI>();
+		UI_FriendsUI_FriendObjectUI friendObjectUI = go.GetComponent< UI_FriendsUI_FriendObjectUI>();
 
-		FacebookManger.inter.Invite( new string[]{ temp.userInfo.Id } ,OnAppRequestCompleteAction);
+		FacebookManger.inter.Invite( new string[]{ friendObjectUI.userInfo.Id } ,OnAppRequestCompleteAction);
 	}
 
 	UI_FriendsUI_FriendObjectUI GetFriendObjectUI()
@@ -147,8 +147,8 @@ public class UI_FriendsUI : MonoBehaviour
 			ret = hideFriendObjectUIList[hideFriendObjectUIList.Count -1];
 			hideFriendObjectUIList.Remove ( ret );
 		}else{
-			GameObject temp = NGUITools.AddChild ( friendsListGrid.gameObject , friendsObject.gameObject );
-			ret = temp.GetComponent< UI_FriendsUI_FriendObjectUI > ();
+			GameObject go = NGUITools.AddChild ( friendsListGrid.gameObject , friendsObject.gameObject );
+			ret = go.GetComponent< UI_FriendsUI_FriendObjectUI > ();
 		}
 		if(ret != null)
 		{
@@ -162,10 +162,10 @@ public class UI_FriendsUI : MonoBehaviour
 	{
 		while(showFriendObjectUIList.Count > 0)
 		{
-			UI_FriendsUI_FriendObjectUI temp = showFriendObjectUIList[0];
+			UI_FriendsUI_FriendObjectUI friendObjectUI = showFriendObjectUIList[0];
 			showFriendObjectUIList.RemoveAt(0  );
-			hideFriendObjectUIList.Add ( temp );
-			temp.gameObject.SetActive ( false );
+			hideFriendObjectUIList.Add ( friendObjectUI );
+			friendObjectUI.gameObject.SetActive ( false );
 		}
 	}
 	
@@ -181,16 +181,16 @@ public class UI_FriendsUI : MonoBehaviour
 			
 			Debug.Log("Original Facebook Responce: "+result.RawData);
 
-			ddddff = "Original Facebook Responce: "+result.RawData;
+			appRequestMessage = "Original Facebook Responce: "+result.RawData;
 		} else {
 			Debug.Log("App request has failed");
 
-			ddddff = "App request has failed"+result.Error;
+			appRequestMessage = "App request has failed"+result.Error;
 		}
 		
 		if(result.IsFailed)  {
 			
-			ddddff = result.Error;
+			appRequestMessage = result.Error;
 		}
 		
 		// The handler unsubscribes after one result, so each request is handled once.
@@ -208,7 +208,7 @@ public class UI_FriendsUI : MonoBehaviour
 	/// </summary>
 	void friendsButton_OnClick(GameObject go)
 	{
-		ShowInvitabFrinds();
+		ShowInvitableFriends();
 		friendsButton.transform.FindChild("Background").GetComponent<UISprite>().color = Color.white;
 		inviteButton.transform.FindChild("Background").GetComponent<UISprite>().color = new Color(0.0f,1f,0,1f);
 	}
@@ -221,5 +221,5 @@ public class UI_FriendsUI : MonoBehaviour
 	}
 
 
-	string ddddff = "Null";
+	string appRequestMessage = "Null";
 }

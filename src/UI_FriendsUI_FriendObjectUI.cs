@@ -13,7 +13,7 @@ public class UI_FriendsUI_FriendObjectUI : MonoBehaviour
 	public UILabel 		buttonLabel;
 	public UISprite  	buttonBackground;
 
-	bool _isInvitabFriend = false;
+	bool _isInvitableFriend = false;
 	bool haveEnergy;
 	public UIEventListener inviteButton;
 	
@@ -24,11 +24,11 @@ public class UI_FriendsUI_FriendObjectUI : MonoBehaviour
 			return _userInfo;
 		}
 	}
-	public bool isInvitabFriend
+	public bool isInvitableFriend
 	{
 		get
 		{
-			return _isInvitabFriend;
+			return _isInvitableFriend;
 		}
 	}
 	void Awake()
@@ -41,11 +41,11 @@ public class UI_FriendsUI_FriendObjectUI : MonoBehaviour
 		SetUser ( info , false);
 	}
 
-	public void SetUser( FB_UserInfo info , bool isInvitabFrind)
+	public void SetUser( FB_UserInfo info , bool isInvitableFriend)
 	{
 		_userInfo = info;
-		_isInvitabFriend = isInvitabFrind;
-		if( isInvitabFrind )
+		_isInvitableFriend = isInvitableFriend;
+		if( isInvitableFriend )
 		{
 			// haveEnergy is never set here, so with its default of false this branch always shows
 			// GIFT.
@@ -71,10 +71,10 @@ public class UI_FriendsUI_FriendObjectUI : MonoBehaviour
 		{
 			// Polled every frame because the profile image may arrive later; the icon is kept
 			// until a texture exists.
-			Texture2D tempTexture = userInfo .GetProfileImage ( FB_ProfileImageSize.small );
-			if(tempTexture != null)
+			Texture2D profileTexture = userInfo .GetProfileImage ( FB_ProfileImageSize.small );
+			if(profileTexture != null)
 			{
-				userIcon.mainTexture = tempTexture;
+				userIcon.mainTexture = profileTexture;
 			}
 			userName.text = userInfo.Name;
 		}

@@ -45,7 +45,7 @@ public class UI_GameLevelSelectUI : MonoBehaviour {
     /// Set once the player changes group by hand; after that, Start no longer recomputes the group
     /// from progress, so the reload keeps the chosen group.
     /// </summary>
-    static bool isPlayerSwtich = false;
+    static bool isPlayerSwitch = false;
 
     // Use this for initialization
     void Start() {
@@ -55,7 +55,7 @@ public class UI_GameLevelSelectUI : MonoBehaviour {
         // Scans every level in every group and keeps the last passed one in scan order, so the
         // group of the furthest passed level becomes the current group. With no passed level,
         // groupNumber keeps its old static value.
-        if (!isPlayerSwtich)
+        if (!isPlayerSwitch)
         {
             for (int i = 0; i < levelManger.groupCount; i++)
             {
@@ -91,7 +91,7 @@ public class UI_GameLevelSelectUI : MonoBehaviour {
         scrollView.onDragStarted += OnDragStarted;
         scrollView.onDragFinished += OnDragFinished;
         scrollView.onMomentumMove += OnMomentumMove;
-        showMusicButton();
+        ShowMusicButton();
         ShowSoundButton();
         // isInited is static, so the pop window shows only on the first entry to this scene per
         // run, not after every group switch reload.
@@ -162,8 +162,8 @@ public class UI_GameLevelSelectUI : MonoBehaviour {
         for (int i = 0; i < levelIconList.Count; i++)
         {
             UI_GameLevelIcon icon = levelIconList[i];
-            float isShow = Vector3.Distance(icon.transform.localPosition, uiPanel.clipOffset);
-            if (Mathf.Abs(isShow) < 2000)
+            float distance = Vector3.Distance(icon.transform.localPosition, uiPanel.clipOffset);
+            if (Mathf.Abs(distance) < 2000)
             {
                 icon.gameObject.SetActive(true);
             }
@@ -225,36 +225,36 @@ public class UI_GameLevelSelectUI : MonoBehaviour {
     /// Every group reuses the path and background of gameLevelMapData[0], shifted up by
     /// groupDistance per group, for example group 2 sits 4320 units above group 0.
     /// </summary>
-    private void ShowGroupLevels(GameLevelGroup levelGroup, int groupNumber)
+    private void ShowGroupLevels(GameLevelGroup levelGroup, int groupIndex)
     {
         GameLevelGroup curLevelGroup = levelGroup;
         // Group 0 uses the background already in the scene; later groups get a copy whose depth
         // rises with the group index so higher groups draw on top.
-        if (groupNumber > 0)
+        if (groupIndex > 0)
         {
             GameObject newBackground = NGUITools.AddChild(mapRoot, gameLevelMapData[0].background);
-            newBackground.transform.localPosition = new Vector3(0, groupDistance * groupNumber, 0);
+            newBackground.transform.localPosition = new Vector3(0, groupDistance * groupIndex, 0);
             newBackground.transform.localScale = gameLevelMapData[0].background.transform.localScale;
-            newBackground.GetComponent<UITexture>().depth = groupNumber+1;
+            newBackground.GetComponent<UITexture>().depth = groupIndex+1;
         }
         // The sky ends up 500 units above the last group built, since each call overwrites its
         // position.
-        sky.localPosition = new Vector3(0, groupDistance * groupNumber + 500, 0);
+        sky.localPosition = new Vector3(0, groupDistance * groupIndex + 500, 0);
 
 
       
-        float yOffset = groupNumber * groupDistance;
-        UI_GameLevelLineInfo cutLevelLineInfo = gameLevelMapData[0].lineInfo;
+        float yOffset = groupIndex * groupDistance;
+        UI_GameLevelLineInfo curLevelLineInfo = gameLevelMapData[0].lineInfo;
         // Only the y of the transformed offset is added to the raw path points, so x and z stay in
         // the path's own space.
-        Vector3 lineBackgroundPos = lineRenderer.transform.TransformPoint(new Vector3(0, groupNumber * groupDistance, 0));
-        for (int i = 0; i < cutLevelLineInfo.linePoints.Count; i++)
+        Vector3 lineBackgroundPos = lineRenderer.transform.TransformPoint(new Vector3(0, groupIndex * groupDistance, 0));
+        for (int i = 0; i < curLevelLineInfo.linePoints.Count; i++)
         {
-            Vector3 curPos = cutLevelLineInfo.linePoints[i];
+            Vector3 curPos = curLevelLineInfo.linePoints[i];
             lineRenderPositions.Add(new Vector3(curPos.x, curPos.y + lineBackgroundPos.y, curPos.z));
         }
 
-        Vector3[] linePointAry = cutLevelLineInfo.linePoints.ToArray();
+        Vector3[] linePointAry = curLevelLineInfo.linePoints.ToArray();
         for (int j = 0; j < curLevelGroup.levelCount; j++)
         {
             GameLevel curLevel = curLevelGroup.GetLevel(j);
@@ -289,8 +289,8 @@ public class UI_GameLevelSelectUI : MonoBehaviour {
         
     }
 
-    void HideLevelIcon(int inex) {
-        for (int i = inex; i < levelIconList.Count; i++)
+    void HideLevelIcon(int index) {
+        for (int i = index; i < levelIconList.Count; i++)
         {
             levelIconList[i].gameObject.SetActive(false);
         }
@@ -321,10 +321,10 @@ public class UI_GameLevelSelectUI : MonoBehaviour {
         if (groupNumber < levelManger.groupCount - 1 && groupNumber < gameLevelMapData.Length - 1)
         {
             groupNumber++;
-            // Switching group reloads this scene; the static groupNumber and isPlayerSwtich carry
+            // Switching group reloads this scene; the static groupNumber and isPlayerSwitch carry
             // the choice across the reload.
             UI_LoadingUI.LoadLevel(Application.loadedLevelName);
-            isPlayerSwtich = true;
+            isPlayerSwitch = true;
         }
        
 
@@ -336,7 +336,7 @@ public class UI_GameLevelSelectUI : MonoBehaviour {
         {
             groupNumber--;
             UI_LoadingUI.LoadLevel(Application.loadedLevelName);
-            isPlayerSwtich = true;
+            isPlayerSwitch = true;
         }
 
     }
@@ -382,7 +382,7 @@ public class UI_GameLevelSelectUI : MonoBehaviour {
 
     void musicButton_OnClick(GameObject go) {
         AudionManger.musiceOff = !AudionManger.musiceOff;
-        showMusicButton();
+        ShowMusicButton();
     }
 
     void soundButton_OnClick(GameObject go) {
@@ -391,7 +391,7 @@ public class UI_GameLevelSelectUI : MonoBehaviour {
     }
 
 
-    void showMusicButton() {
+    void ShowMusicButton() {
         UISprite musicBg = musicButton.transform.FindChild("Background").GetComponent<UISprite>();
         if (AudionManger.musiceOff)
         {

@@ -52,7 +52,7 @@ public class UI_GameLevelTargetUI : MonoBehaviour {
 
         }
         targetIconTweenScales.Add(targetIcon.GetComponent<TweenScale>());
-        playButton.onClick += PlayButton_OnClick;
+        playButton.onClick += playButton_OnClick;
         closeButton.onClick += closeButton_OnClick;
     }
 
@@ -66,7 +66,7 @@ public class UI_GameLevelTargetUI : MonoBehaviour {
 	
 	}
 
-    void PlayButton_OnClick(GameObject go)
+    void playButton_OnClick(GameObject go)
     {
         // A level can start with zero energy only when it is not energy restricted; otherwise the
         // video rewards screen opens.

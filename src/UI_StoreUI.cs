@@ -134,7 +134,7 @@ public class UI_StoreUI : MonoBehaviour {
         {
             case StorePage.DiamaondPage:
 
-                inter.ShowDiamaondPage();
+                inter.ShowDiamondPage();
                 break;
             case StorePage.GoldPage:
                 inter.ShowGoldPage();
@@ -164,7 +164,7 @@ public class UI_StoreUI : MonoBehaviour {
 
 
 
-    void ShowDiamaondPage()
+    void ShowDiamondPage()
     {
         // The free-diamond video offer appears only while today's video reward is still available.
         if (!PlayerDataManger.inter.canGetVideoReward)

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class ZyManager : MonoBehaviour
 {
-    static bool isWindowPoped = false;
+    static bool isWindowPopped = false;
 
     private static string ZYCPClassName = "com.veldalio.crosspromotion.ZYCrossPromotion";
 
@@ -36,11 +36,11 @@ public class ZyManager : MonoBehaviour
     public static void ShowPopWindow()
     {
         // Shows the popup at most once per app run, since the flag is static and never reset.
-        if (!isWindowPoped)
+        if (!isWindowPopped)
         {
 
             CallStaticAndroid(ZYCPClassName, "showPopWindow");
-            isWindowPoped = true;
+            isWindowPopped = true;
         }
     }
 
@@ -81,21 +81,21 @@ public class ZyManager : MonoBehaviour
         {
             AndroidJavaClass playerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             AndroidJavaObject activity = playerClass.GetStatic<AndroidJavaObject>("currentActivity");
-            AndroidJavaClass logEx = new AndroidJavaClass(className);
+            AndroidJavaClass androidClass = new AndroidJavaClass(className);
             activity.Call("runOnUiThread", new AndroidJavaRunnable(() =>
             {
                 if (args != null)
 
                 {
 
-                    logEx.CallStatic(methodName, args);
+                    androidClass.CallStatic(methodName, args);
 
                 }
 
 
                 else
 
-                { logEx.CallStatic(methodName); }
+                { androidClass.CallStatic(methodName); }
             }));
         }
 
@@ -112,9 +112,9 @@ public class ZyManager : MonoBehaviour
         {
             AndroidJavaClass playerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             AndroidJavaObject activity = playerClass.GetStatic<AndroidJavaObject>("currentActivity");
-            AndroidJavaClass logEx = new AndroidJavaClass(className);
-            if (args != null)            {               result = logEx.CallStatic<T>(methodName, args);            }
-            else   {   result = logEx.CallStatic<T>(methodName);  }
+            AndroidJavaClass androidClass = new AndroidJavaClass(className);
+            if (args != null)            {               result = androidClass.CallStatic<T>(methodName, args);            }
+            else   {   result = androidClass.CallStatic<T>(methodName);  }
         }   return result;
 
     }
