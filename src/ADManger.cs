@@ -42,9 +42,7 @@ public class ADManger : MonoBehaviour
                 return 0;
             }
             // Multiplying before dividing keeps the integer result from truncating to 0 early.
-            int height = (inter.banner.height * 1920) / Screen.height;
-
-            return height;
+            return (inter.banner.height * 1920) / Screen.height;
         }
     }
 
@@ -52,10 +50,7 @@ public class ADManger : MonoBehaviour
     {
         get
         {
-            string getAdmobBannerID = string.Empty;
-            getAdmobBannerID = androidBanner;
-
-            return getAdmobBannerID;
+            return androidBanner;
         }
     }
 

@@ -97,7 +97,7 @@ public class UI_GameLevelSelectUI : MonoBehaviour {
         // run, not after every group switch reload.
         if (!isInited)
         {
-            this.Invoke("ShowPop", 0.3f);
+            Invoke("ShowPop", 0.3f);
             isInited = true;
         }
     }
@@ -120,13 +120,13 @@ public class UI_GameLevelSelectUI : MonoBehaviour {
         diamondLabel.text = PlayerDataManger.inter.diamond.ToString();
         // Five counts as full energy here. Below that, the label counts down the 1800 seconds of
         // one refill, for example 1800 - 600 elapsed shows 1200 seconds left.
-        if (PlayerDataManger.inter.energy >= 5)
+        if (PlayerDataManger.inter.energy >= PlayerDataManger.maxEnergy)
         {
             energyStatusLabel.text = "FULL";
         }
         else
         {
-            energyStatusLabel.text = Jun_GameTool.TimeString(1800 - TimeManger.inter.getLastEnergyTimeSpace);
+            energyStatusLabel.text = Jun_GameTool.TimeString(TimeManger.energyTime - TimeManger.inter.getLastEnergyTimeSpace);
         }
 
 
@@ -227,7 +227,6 @@ public class UI_GameLevelSelectUI : MonoBehaviour {
     /// </summary>
     private void ShowGroupLevels(GameLevelGroup levelGroup, int groupIndex)
     {
-        GameLevelGroup curLevelGroup = levelGroup;
         // Group 0 uses the background already in the scene; later groups get a copy whose depth
         // rises with the group index so higher groups draw on top.
         if (groupIndex > 0)
@@ -255,18 +254,17 @@ public class UI_GameLevelSelectUI : MonoBehaviour {
         }
 
         Vector3[] linePointAry = curLevelLineInfo.linePoints.ToArray();
-        for (int j = 0; j < curLevelGroup.levelCount; j++)
+        for (int j = 0; j < levelGroup.levelCount; j++)
         {
-            GameLevel curLevel = curLevelGroup.GetLevel(j);
-            GameObject newLevelIcon = null;
-            newLevelIcon = NGUITools.AddChild(gameLevelRoot, levelIcon.gameObject);
+            GameLevel curLevel = levelGroup.GetLevel(j);
+            GameObject newLevelIcon = NGUITools.AddChild(gameLevelRoot, levelIcon.gameObject);
             levelIconList.Add(newLevelIcon.GetComponent<UI_GameLevelIcon>());
             UI_GameLevelIcon curLevelIconUI = newLevelIcon.GetComponent<UI_GameLevelIcon>();
             curLevelIconUI.SetLevel(curLevel);
             curLevelIconUI.GetComponent<UIEventListener>().onClick += levelIcon_OnClick;
             // Levels are spread evenly by path percent, for example 5 levels sit at 0, 0.25, 0.5,
             // 0.75 and 1. A single level goes to the start, which avoids dividing by zero.
-            float pathPercent = curLevelGroup.levelCount > 1 ? (j * 1f) / (curLevelGroup.levelCount - 1) : 0;
+            float pathPercent = levelGroup.levelCount > 1 ? (j * 1f) / (levelGroup.levelCount - 1) : 0;
             // The world position is set from the path first, then the group offset is added in
             // local space.
             newLevelIcon.transform.position = iTween.PointOnPath(linePointAry, pathPercent);
@@ -304,11 +302,11 @@ public class UI_GameLevelSelectUI : MonoBehaviour {
         // goal popup.
         if (Application.isEditor)
         {
-            UI_GameLevelTargetUI.Show(go.GetComponent<UI_GameLevelIcon>().getGameLevel);
+            UI_GameLevelTargetUI.Show(curLevelIcon.getGameLevel);
         }
         else {
             if (curLevelIcon.getGameLevel.isPass) {
-                UI_GameLevelTargetUI.Show(go.GetComponent<UI_GameLevelIcon>().getGameLevel);
+                UI_GameLevelTargetUI.Show(curLevelIcon.getGameLevel);
             }
         }
 

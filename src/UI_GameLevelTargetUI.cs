@@ -41,12 +41,12 @@ public class UI_GameLevelTargetUI : MonoBehaviour {
         isShow = false;
         if (isShow)
         {
-            this.transform.localPosition = showPosition;
+            transform.localPosition = showPosition;
             background.SetActive(true);
             isShow = false;
         }
         else {
-            this.transform.localPosition = hidePosition;
+            transform.localPosition = hidePosition;
             background.SetActive(false);
             isShow = true;
 

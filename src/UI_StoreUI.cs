@@ -208,7 +208,7 @@ public class UI_StoreUI : MonoBehaviour {
 
     void watchVideoGetDiamondUI_WatchButton_OnClick(GameObject go)
     {
-        UnityEngine.Advertisements.ShowOptions options = new UnityEngine.Advertisements.ShowOptions();
+        ShowOptions options = new ShowOptions();
         options.resultCallback = HandleShowResult;
         ADManger.ShowUnityAds(options);
     }
@@ -246,7 +246,7 @@ public class UI_StoreUI : MonoBehaviour {
         if (PlayerDataManger.inter.diamond >= 10)
         {
             PlayerDataManger.inter.diamond -= 10;
-            PlayerDataManger.inter.energy = 5;
+            PlayerDataManger.inter.energy = PlayerDataManger.maxEnergy;
             PlayerDataManger.inter.Save();
             Hide();
         }

@@ -47,7 +47,7 @@ public class UI_VideoRewardsUI : MonoBehaviour
     {
         // Counts down to the next energy refill over a 1800-second period; for example, 600
         // seconds elapsed shows 1200 seconds left.
-        timeLabel.text = Jun_GameTool.TimeString(1800 - TimeManger.inter.getLastEnergyTimeSpace);
+        timeLabel.text = Jun_GameTool.TimeString(TimeManger.energyTime - TimeManger.inter.getLastEnergyTimeSpace);
 
         if (showAddEnergy)
         {
@@ -83,7 +83,7 @@ public class UI_VideoRewardsUI : MonoBehaviour
     /// <param name="go"></param>
     void watchButton_OnClick(GameObject go)
     {
-        UnityEngine.Advertisements.ShowOptions options = new UnityEngine.Advertisements.ShowOptions();
+        ShowOptions options = new ShowOptions();
         options.resultCallback = HandleShowResult;
         ADManger.ShowUnityAds(options);
     }

@@ -57,7 +57,7 @@ public class ZyManager : MonoBehaviour
             AndroidJavaClass playerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             AndroidJavaObject activity = playerClass.GetStatic<AndroidJavaObject>("currentActivity");
             
-            AndroidJavaClass cp = new AndroidJavaClass("com.veldalio.crosspromotion.ZYCrossPromotion");
+            AndroidJavaClass cp = new AndroidJavaClass(ZYCPClassName);
             activity.Call("runOnUiThread", new AndroidJavaRunnable(() =>           {
                 // If the plugin handles back itself, the exit promotion is skipped.
                 if (cp.CallStatic<bool>("onBackPressed"))
@@ -110,8 +110,6 @@ public class ZyManager : MonoBehaviour
         T result = default(T);
         if (Application.platform == RuntimePlatform.Android)
         {
-            AndroidJavaClass playerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            AndroidJavaObject activity = playerClass.GetStatic<AndroidJavaObject>("currentActivity");
             AndroidJavaClass androidClass = new AndroidJavaClass(className);
             if (args != null)            {               result = androidClass.CallStatic<T>(methodName, args);            }
             else   {   result = androidClass.CallStatic<T>(methodName);  }
